@@ -1,0 +1,184 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Nirvana
+{
+	[RequireComponent(typeof(MeshFilter))]
+	public sealed class RiverBorder : MonoBehaviour
+	{
+		[Tooltip("The path of this river.")]
+		[SerializeField]
+		private Spline path;
+
+		[Tooltip("The raycast mask to detect the river border.")][LayerMask][SerializeField]
+		private int raycastMask;
+
+		[Tooltip("The offset of this mesh.")][SerializeField]
+		private Vector3 offset;
+
+		[Tooltip("The step to generate this river.")][SerializeField]
+		private float step = 0.01f;
+
+		[Tooltip("The tolerance for each step.")][SerializeField]
+		private float tolerance = 0.1f;
+
+		[Tooltip("The max width of this river.")][SerializeField]
+		private float maxWidth = 2.0f;
+
+		[Tooltip("The border width of this river.")][SerializeField]
+		private float borderWidth = 0.25f;
+
+		public void BuildMesh()
+		{
+			// Step is a fraction of the spline parameter, so it must lie in (0, 1]; zero or less
+			// would loop forever.
+			if (step <= 0 || step > 1.0f)
+			{
+				return;
+			}
+
+			List<Vector3> vertices = new List<Vector3>();
+			List<Vector3> normals = new List<Vector3>();
+			List<Vector2> uvs = new List<Vector2>();
+
+			int add = 0;
+			// start use zero direction
+			Vector3 d0 = Vector3.zero;
+			for (float p = 0; p <= 1.0f; p += step)
+			{
+				float t0 = p;
+				float t1 = p + step;
+
+				Vector3 p0 = path.GetPoint(t0) + offset;
+				Vector3 p1 = path.GetPoint(t1) + offset;
+
+				// On the last sample t1 passes 1, so the direction from the previous sample is
+				// kept instead of looking past the spline end.
+				if (t1 <= 1.0f)
+				{
+					d0 = (p1 - p0).normalized;
+				}
+
+				Vector3 n0 = Vector3.Cross(Vector3.up, d0).normalized;
+				Vector3 n1 = -n0;
+				// The centre sits half of the unit direction ahead of the spline point, not
+				// halfway to the next sample.
+				Vector3 c0 = p0 + d0 / 2;
+
+				Vector3 p5 = c0 + 0.5f * maxWidth * n0;
+				Vector3 p6 = c0 + 0.5f * maxWidth * n1;
+
+				// detect from the mid to left
+				RaycastHit[] hits0 = Physics.RaycastAll(transform.position + c0, n0, 0.5f * maxWidth, raycastMask);
+				if (hits0 != null && hits0.Length > 0)
+				{
+					p5 = transform.InverseTransformPoint(hits0[0].point);
+				}
+
+				// detect from the mid to right
+				RaycastHit[] hits1 = Physics.RaycastAll(transform.position + c0, n1, 0.5f * maxWidth, raycastMask);
+				if (hits1 != null && hits1.Length > 0)
+				{
+					p6 = transform.InverseTransformPoint(hits1[0].point);
+				}
+
+				// Inner border points are moved borderWidth back toward the centre from each bank,
+				// so each cross-section holds outer-left, inner-left, inner-right, outer-right.
+				Vector3 p4 = p5 - borderWidth * n0;
+				Vector3 p7 = p6 - borderWidth * n1;
+
+				// Check the previous four direction to reduce the redundant vertices.
+
+				bool isRedundantVert = false;
+				// Needs two earlier cross-sections of four vertices; a new one is skipped only
+				// when all four of its points extend the previous two in a straight line.
+				if (vertices.Count >= 8)
+				{
+					Vector3 l0 = vertices[vertices.Count - 8];
+					Vector3 l1 = vertices[vertices.Count - 7];
+					Vector3 l2 = vertices[vertices.Count - 6];
+					Vector3 l3 = vertices[vertices.Count - 5];
+
+					Vector3 r0 = vertices[vertices.Count - 4];
+					Vector3 r1 = vertices[vertices.Count - 3];
+					Vector3 r2 = vertices[vertices.Count - 2];
+					Vector3 r3 = vertices[vertices.Count - 1];
+
+					bool l = IsCoLinear(l0, r0, p5);
+					bool m = IsCoLinear(l1, r1, p4);
+					bool n = IsCoLinear(l2, r2, p7);
+					bool o = IsCoLinear(l3, r3, p6);
+					isRedundantVert = l && m && n && o;
+				}
+
+				if (!isRedundantVert)
+				{
+					vertices.Add(p5);
+					vertices.Add(p4);
+					vertices.Add(p7);
+					vertices.Add(p6);
+
+					normals.Add(Vector3.up);
+					normals.Add(Vector3.up);
+					normals.Add(Vector3.up);
+					normals.Add(Vector3.up);
+
+					uvs.Add(new Vector2(0, p));
+					uvs.Add(new Vector2(0.5f, p));
+					uvs.Add(new Vector2(0.5f, p));
+					uvs.Add(new Vector2(1.0f, p));
+
+					++add;
+				}
+			}
+
+			// Quads join each cross-section to the next, so add sections give add - 1 strips; with
+			// add below 1 the array size is negative and creation throws.
+			int[] triangles = new int[12 * (add - 1)];
+			for (int i = 0; i < add - 1; ++i)
+			{
+				int i12 = 12 * i;
+				int i4 = 4 * i;
+
+				// left border
+				triangles[i12 + 0] = i4 + 0;
+				triangles[i12 + 1] = i4 + 1;
+				triangles[i12 + 2] = i4 + 5;
+
+				triangles[i12 + 3] = i4 + 0;
+				triangles[i12 + 4] = i4 + 5;
+				triangles[i12 + 5] = i4 + 4;
+
+				// right border
+				triangles[i12 + 6] = i4 + 2;
+				triangles[i12 + 7] = i4 + 3;
+				triangles[i12 + 8] = i4 + 7;
+
+				triangles[i12 + 9] = i4 + 2;
+				triangles[i12 + 10] = i4 + 7;
+				triangles[i12 + 11] = i4 + 6;
+			}
+
+			Mesh mesh = new Mesh();
+			mesh.name = "River Border";
+			mesh.vertices = vertices.ToArray();
+			mesh.normals = normals.ToArray();
+			mesh.uv = uvs.ToArray();
+			mesh.triangles = triangles;
+			mesh.RecalculateNormals();
+
+			MeshFilter meshFilter = GetComponent<MeshFilter>();
+			meshFilter.mesh = mesh;
+		}
+
+		private bool IsCoLinear(Vector3 inVert0, Vector3 inVert1, Vector3 inVert2)
+		{
+			Vector3 d0 = (inVert0 - inVert1).normalized;
+			Vector3 d1 = (inVert1 - inVert2).normalized;
+			float dot = Vector3.Dot(d0, d1);
+			// Treats the points as in line when the absolute cosine between the two segments is
+			// within tolerance of 1, so a full reversal also counts.
+			return Mathf.Abs(Mathf.Abs(dot) - 1.0f) < tolerance;
+		}
+	}
+}
