@@ -24,7 +24,7 @@ namespace Diagnostics
         private const string CriticalColor = "FF4747FF";
 
         [Header("Dock Display Configuration")]
-        [SerializeField] [Tooltip("The dock anchor.")] [EnumLabel] private DockAnchor dockAnchor;
+        [SerializeField] [Tooltip("The dock anchor.")] [EnumLabel] private DiagnosticsDockAnchor dockAnchor;
 
         [Header("FPS Statistics Configuration")]
         [SerializeField] [Tooltip("Sample FPS interval in seconds.")] [Range(0.1f, 10f)] private float sampleInterval = 1f;
@@ -64,7 +64,7 @@ namespace Diagnostics
         /// Obtains the dock anchor.
         /// </summary>
         /// <returns>The dock anchor.</returns>
-        public DockAnchor GetDockAnchor()
+        public DiagnosticsDockAnchor GetDockAnchor()
         {
             return dockAnchor;
         }
@@ -92,7 +92,7 @@ namespace Diagnostics
         /// Gets the page title.
         /// </summary>
         /// <returns>The page title.</returns>
-        public string Title()
+        public string GetTitle()
         {
             return "FPS";
         }
@@ -101,7 +101,7 @@ namespace Diagnostics
         /// Gets the docking content.
         /// </summary>
         /// <returns>The docking content.</returns>
-        public string BuildFpsText()
+        public string BuildDockText()
         {
             // The builder is reused across calls to avoid allocations, so it must be emptied
             // first.
@@ -157,7 +157,7 @@ namespace Diagnostics
         /// Draws the module panel contents.
         /// </summary>
         /// <remarks>All OnGUI calls must in a MonoBehaviour.OnGUI message cycle.</remarks>
-        public void DrawContent()
+        public void DrawPanel()
         {
             GUILayout.Label("Profile Chart: ");
             GUILayout.BeginVertical(GUI.skin.textArea);
@@ -310,9 +310,8 @@ namespace Diagnostics
         private void DrawSamplerStatistics()
         {
             this.sampleInterval = GuiWidgets.DrawSlider(sampleInterval, "Sample Interval: ", 0.1f, 10f);
-            // The slider tops out at 50 although the inspector range allows up to 200; a larger
-            // serialized value is pulled down to 50 the first time this is drawn.
-            this.sampleWindowLength = (int)GuiWidgets.DrawSlider((float)sampleWindowLength, "Samples Window Length: ", 10f, 50f);
+            // The slider takes the field's own range of 10 to 200.
+            this.sampleWindowLength = (int)GuiWidgets.DrawSlider((float)sampleWindowLength, "Samples Window Length: ", 10f, 200f);
             // The float slider result is truncated to an int, so the thresholds only take whole
             // values.
             this.warningFPSValue = (int)GuiWidgets.DrawSlider((float)warningFPSValue, "FPS Warning Value: ", 0f, 100f);
@@ -321,7 +320,7 @@ namespace Diagnostics
 
         private void DrawDockerController()
         {
-            DockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor: ");
+            DiagnosticsDockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor: ");
             // Only real changes mark the docked text dirty, since these controls return a value
             // every GUI pass.
             if (dockAnchor != enabled)

@@ -39,8 +39,8 @@ namespace Diagnostics
         /// <returns>The textures for control control docker.</returns>
         private static Texture2D[] GetDockerAnchorTexture()
         {
-            // Element order has to match the DockAnchor values, because DrawDockerRibbon casts the
-            // toolbar index straight to DockAnchor.
+            // Element order has to match the DiagnosticsDockAnchor values, because DrawDockerRibbon casts the
+            // toolbar index straight to DiagnosticsDockAnchor.
             if (dock == null)
                 dock = new[]
                        {
@@ -139,14 +139,14 @@ namespace Diagnostics
             GUILayout.EndHorizontal();
         }
 
-        internal static DockAnchor DrawDockerRibbon(DockAnchor value, string label)
+        internal static DiagnosticsDockAnchor DrawDockerRibbon(DiagnosticsDockAnchor value, string label)
         {
             GUILayout.BeginHorizontal();
             {
                 GUILayout.Label(label);
                 Int32 index = GUILayout.Toolbar((Int32)value, GetDockerAnchorTexture(), GuiStyles.TinyButton());
                 // Converts the selected button position directly back into the enum.
-                value = (DockAnchor)index;
+                value = (DiagnosticsDockAnchor)index;
             }
 
             GUILayout.EndHorizontal();

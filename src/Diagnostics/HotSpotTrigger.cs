@@ -129,9 +129,9 @@ namespace Diagnostics
                     foreach (Rect region in hotSpots)
                     {
                         Rect rect = ScreenSpace(region);
-                        // Touch positions use a bottom-left origin, but regions use the top-left
-                        // GUI origin; unlike the mouse branch below, this check does not flip y.
-                        if (rect.Contains(touch.position))
+                        // Touch positions use a bottom-left origin and regions the top-left GUI
+                        // origin, so y is flipped as in the mouse branch below.
+                        if (rect.Contains(new Vector2(touch.position.x, Screen.height - touch.position.y)))
                         {
                             return true;
                         }

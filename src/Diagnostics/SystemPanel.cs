@@ -14,7 +14,7 @@ namespace Diagnostics
     internal sealed class SystemPanel : IUpdatableFeature, IBenchPage
     {
         [Header("Dock Display Configuration")]
-        [SerializeField] [Tooltip("The dock anchor.")] [EnumLabel] private DockAnchor dockAnchor;
+        [SerializeField] [Tooltip("The dock anchor.")] [EnumLabel] private DiagnosticsDockAnchor dockAnchor;
 
         [Header("Generic Configuration")]
         [SerializeField] [Tooltip("Whether to tip the hot spot region.")] private Boolean hotspotTips = true;
@@ -39,7 +39,7 @@ namespace Diagnostics
         /// Obtains the dock anchor.
         /// </summary>
         /// <returns>The dock anchor.</returns>
-        public DockAnchor GetDockAnchor()
+        public DiagnosticsDockAnchor GetDockAnchor()
         {
             return dockAnchor;
         }
@@ -66,7 +66,7 @@ namespace Diagnostics
         /// Gets the page title.
         /// </summary>
         /// <returns>The page title.</returns>
-        public string Title()
+        public string GetTitle()
         {
             return "Generic";
         }
@@ -91,7 +91,7 @@ namespace Diagnostics
         /// Gets the docking context.
         /// </summary>
         /// <returns>The docking context.</returns>
-        public string BuildSystemText()
+        public string BuildDockText()
         {
             // The builder is reused, so it is emptied before each rebuild.
             sb.Remove(0, sb.Length);
@@ -160,7 +160,7 @@ namespace Diagnostics
         /// Draws the module panel contents.
         /// </summary>
         /// <remarks>All OnGUI calls must in a MonoBehaviour.OnGUI message cycle.</remarks>
-        public void DrawContent()
+        public void DrawPanel()
         {
             GUILayout.Label("System: ");
             GUILayout.BeginVertical(GUI.skin.textArea);
@@ -252,7 +252,7 @@ namespace Diagnostics
         /// </summary>
         private void DrawDockerController()
         {
-            DockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor");
+            DiagnosticsDockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor");
             // Rebuilding happens only on an actual change, because the control returns a value on
             // every GUI pass.
             if (dockAnchor != enabled)

@@ -239,12 +239,12 @@ else style = GuiStyles.DarkBackground();
     GUILayout.EndHorizontal();
 }
 /// <summary>
-/// Trims the oldest entries first. With memoryLimit 2000 and 2002 entries, nothing is removed. At
-/// 2003 entries, RemoveRange drops 4 and the Add leaves 2000.
+/// Trims the oldest entries first. With memoryLimit 2000 and 2000 entries, RemoveRange drops 1 and
+/// the Add leaves 2000.
 /// </summary>
 void PushLog(LogEntry Entry)
 {
-if (mLogEntries.Count > memoryLimit + 1)
+if (mLogEntries.Count >= memoryLimit)
 {
     mLogEntries.RemoveRange(0, mLogEntries.Count - memoryLimit + 1);
 }
@@ -297,7 +297,7 @@ sealed class MemoryPanel : IUpdatableFeature, IBenchPage
 [Header("Dock Display Configuration")]
 [Tooltip("The dock anchor.")]
 [SerializeField]
-DockAnchor dockAnchor;
+DiagnosticsDockAnchor dockAnchor;
 
 [SerializeField]
 [Range(0f, 1f)]
@@ -325,17 +325,17 @@ bool mNeedUpdateContent = true;
 StringBuilder mMemoryText = new StringBuilder();
 
 public
-DockAnchor GetDockAnchor()
+DiagnosticsDockAnchor GetDockAnchor()
 {
 return dockAnchor;
 }
 public
-bool GetDirty()
+bool IsDirty()
 {
 return mNeedUpdateContent;
 }
 public
-void SetDirty(bool value)
+void SetIsDirty(bool value)
 {
 mNeedUpdateContent = value;
 }
@@ -420,7 +420,7 @@ GUILayout.EndHorizontal();
 }
 void DrawDock()
 {
-DockAnchor inputDockAnchor = GuiWidgets.DrawEnumField(dockAnchor, "Memory Anchor: ");
+DiagnosticsDockAnchor inputDockAnchor = GuiWidgets.DrawDockerRibbon(dockAnchor, "Memory Anchor: ");
 if (dockAnchor != inputDockAnchor)
 {
     // Any dock setting change marks the panel dirty so the caller can rebuild the dock text

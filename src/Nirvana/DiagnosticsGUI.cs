@@ -1,3 +1,4 @@
+using Diagnostics;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -57,7 +58,7 @@ namespace Nirvana
         {
             GUILayout.BeginHorizontal();
             GUILayout.Label(label);
-            var value = GUILayout.Toolbar((int)anchor, AnchorToolbar, DiagnosticsSkin.AnchorToolbar);
+            var value = GUILayout.Toolbar((int)anchor, AnchorToolbar, GuiStyles.TinyButton());
             GUILayout.EndHorizontal();
             return (DiagnosticsDockAnchor)value;
         }
@@ -66,7 +67,7 @@ namespace Nirvana
         {
             GUILayout.BeginHorizontal();
             GUILayout.Label(label);
-            var value = GUILayout.Toolbar(index, options, DiagnosticsSkin.BenchTabbar);
+            var value = GUILayout.Toolbar(index, options, GuiStyles.ToolbarButton());
             GUILayout.EndHorizontal();
             return value;
         }
@@ -75,7 +76,7 @@ namespace Nirvana
         {
             GUILayout.BeginHorizontal();
             GUILayout.Label(label);
-            int value = GUILayout.Toolbar(toggle? 0: 1, choice, DiagnosticsSkin.BenchToggle, GUILayout.Width(200));
+            int value = GUILayout.Toolbar(toggle? 0: 1, choice, GuiStyles.SelectableButton(), GUILayout.Width(200));
             GUILayout.EndHorizontal();
             return value == 0;
         }
@@ -86,8 +87,8 @@ namespace Nirvana
             GUILayout.Label(label, GUILayout.Width(200));
             sliderValue = GUILayout.HorizontalSlider(sliderValue,
                 sliderMinValue, sliderMaxValue,
-                DiagnosticsSkin.BenchSlider,
-                DiagnosticsSkin.BenchSliderThumb);
+                GuiStyles.HorizontalSlider(),
+                GuiStyles.SliderThumb());
             GUILayout.Space(10);
             GUILayout.Label(string.Format("{0:F2}", sliderValue), GUILayout.ExpandWidth(false));
             GUILayout.EndHorizontal();
@@ -96,21 +97,21 @@ namespace Nirvana
 
         public static bool CloseButton()
         {
-            return GUILayout.Button(CrossTexture, DiagnosticsSkin.CloseButton);
+            return GUILayout.Button(CrossTexture, GuiStyles.SmallButton());
         }
 
         public static void ChartPillar(float length, float maxLength)
         {
             GUILayout.BeginVertical(GUILayout.Height(maxLength));
             GUILayout.Space(maxLength - length);
-            GUILayout.Label(string.Empty, DiagnosticsSkin.ChartPillar, GUILayout.Height(length));
+            GUILayout.Label(string.Empty, GuiStyles.IconLabel(), GUILayout.Height(length));
             GUILayout.EndVertical();
         }
 
         public static void Progress(float length, float maxLength, float height)
         {
-            GUILayout.BeginHorizontal(DiagnosticsSkin.ProgressBackground, GUILayout.Width(maxLength), GUILayout.Height(height));
-            GUILayout.Label(string.Empty, DiagnosticsSkin.Progress, GUILayout.Width(length), GUILayout.Height(height));
+            GUILayout.BeginHorizontal(GuiStyles.IconLabelDark(), GUILayout.Width(maxLength), GUILayout.Height(height));
+            GUILayout.Label(string.Empty, GuiStyles.IconLabelMuted(), GUILayout.Width(length), GUILayout.Height(height));
             GUILayout.Space(maxLength - length);
             GUILayout.EndHorizontal();
         }

@@ -91,8 +91,9 @@ namespace Nirvana
 
 				bool isRedundantVert = false;
 				// Needs two earlier cross-sections of four vertices; a new one is skipped only
-				// when all four of its points extend the previous two in a straight line.
-				if (vertices.Count >= 8)
+				// when all four of its points extend the previous two in a straight line. The last
+				// sample is always kept so the mesh reaches the path end.
+				if (t1 <= 1.0f && vertices.Count >= 8)
 				{
 					Vector3 l0 = vertices[vertices.Count - 8];
 					Vector3 l1 = vertices[vertices.Count - 7];

@@ -80,8 +80,8 @@ namespace Nirvana
 
 				bool isRedundantVert = false;
 				// Two earlier cross-sections of three vertices are needed before a new one can be
-				// judged redundant.
-				if (vertices.Count >= 6)
+				// judged redundant; the last sample is always kept so the mesh reaches the path end.
+				if (t1 <= 1.0f && vertices.Count >= 6)
 				{
 					Vector3 l0 = vertices[vertices.Count - 6];
 					Vector3 l1 = vertices[vertices.Count - 5];

@@ -1,0 +1,10 @@
+namespace Nirvana
+{
+    /// <summary>
+    /// Controls one playing audio item.
+    /// </summary>
+    public interface IAudioPlayer
+    {
+        void Stop();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Nirvana
+{
+    /// <summary>
+    /// Marks an int field that holds a layer mask.
+    /// </summary>
+    public sealed class LayerMaskAttribute : PropertyAttribute
+    {
+    }
+}

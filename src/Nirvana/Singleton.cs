@@ -1,0 +1,20 @@
+namespace Nirvana
+{
+    /// <summary>
+    /// The one instance of T, created on first use.
+    /// </summary>
+    public abstract class Singleton<T> where T : class, new()
+    {
+        private static T instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (instance == null)
+                    instance = new T();
+                return instance;
+            }
+        }
+    }
+}
