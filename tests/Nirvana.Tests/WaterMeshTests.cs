@@ -1,0 +1,108 @@
+using System.Linq;
+using Nirvana;
+using UnityEngine;
+using Xunit;
+
+namespace Nirvana.Tests
+{
+    public class WaterMeshTests
+    {
+        private const int ShoreLayer = 8;
+
+        public WaterMeshTests()
+        {
+            Host.LoadScene();
+        }
+
+        private static void Wall(Vector3 center, Vector3 size, int layer)
+        {
+            GameObject wall = new GameObject("Wall");
+            wall.layer = layer;
+            wall.transform.position = center;
+            wall.AddComponent<BoxCollider>().size = size;
+        }
+
+        private static T NewBuilder<T>(float step) where T : MonoBehaviour
+        {
+            T builder = new GameObject(typeof(T).Name).AddComponent<T>();
+            Host.Set(builder, "raycastMask", 1 << ShoreLayer);
+            Host.Set(builder, "step", step);
+            return builder;
+        }
+
+        private static Vector3[] Vertices(Component builder)
+        {
+            return builder.GetComponent<MeshFilter>().mesh.vertices;
+        }
+
+        [Fact]
+        public void LakeEdgesLieOnTheShoreWallsOfTheMaskOrAtMaxRadius()
+        {
+            // A shore wall 5 ahead (+z) and one 5 to the right (+x) on a layer outside the mask.
+            Wall(new Vector3(0f, 0f, 5.5f), new Vector3(100f, 10f, 1f), ShoreLayer);
+            Wall(new Vector3(5.5f, 0f, 0f), new Vector3(1f, 10f, 100f), ShoreLayer + 1);
+            LakeSurface surface = NewBuilder<LakeSurface>(90f);
+            LakeBorder border = NewBuilder<LakeBorder>(90f);
+
+            surface.BuildMesh();
+            border.BuildMesh();
+
+            Assert.Equal(new[] { Vector3.zero, new Vector3(0f, 0f, 5f), new Vector3(50f, 0f, 0f), new Vector3(0f, 0f, -50f), new Vector3(-50f, 0f, 0f) },
+                         Vertices(surface));
+            Assert.Equal(12, surface.GetComponent<MeshFilter>().mesh.triangles.Length);
+            Assert.Equal(new[] { new Vector3(0f, 0f, 5f), new Vector3(0f, 0f, 4.75f), new Vector3(50f, 0f, 0f), new Vector3(49.75f, 0f, 0f) },
+                         Vertices(border).Take(4));
+            Assert.Equal(8, Vertices(border).Length);
+        }
+
+        [Fact]
+        public void AStepOfZeroOrOverAFullTurnOrPathLeavesTheMeshAsItWas()
+        {
+            Spline path = new GameObject("Path").AddComponent<Spline>();
+            Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
+            Component[] builders =
+            {
+                NewBuilder<LakeSurface>(0f), NewBuilder<LakeBorder>(361f),
+                Host.Set(NewBuilder<RiverSurface>(0f), "path", path), Host.Set(NewBuilder<RiverBorder>(1.5f), "path", path)
+            };
+
+            ((LakeSurface)builders[0]).BuildMesh();
+            ((LakeBorder)builders[1]).BuildMesh();
+            ((RiverSurface)builders[2]).BuildMesh();
+            ((RiverBorder)builders[3]).BuildMesh();
+
+            Assert.All(builders, b => Assert.Null(b.GetComponent<MeshFilter>().mesh));
+        }
+
+        [Fact]
+        public void RiverRunsTheWholePathWithBanksOnWallsOrHalfMaxWidthOut()
+        {
+            // A straight path along +z, with a bank wall 1 to its right (+x) and none to its left.
+            Wall(new Vector3(1.5f, 0f, 5f), new Vector3(1f, 10f, 40f), ShoreLayer);
+            Spline path = new GameObject("Path").AddComponent<Spline>();
+            Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
+            RiverSurface surface = Host.Set(NewBuilder<RiverSurface>(0.25f), "path", path);
+            RiverBorder border = Host.Set(NewBuilder<RiverBorder>(0.25f), "path", path);
+            Host.Set(surface, "maxWidth", 4f);
+            Host.Set(border, "maxWidth", 4f);
+
+            surface.BuildMesh();
+            border.BuildMesh();
+
+            // Sections at the first two samples and the last; the straight ones between are dropped.
+            Vector3[] water = Vertices(surface);
+            Assert.Equal(9, water.Length);
+            Assert.Equal(new Vector3(1f, 0f, 0.5f), water[0]);
+            Assert.Equal(new Vector3(0f, 0f, 0.5f), water[1]);
+            Assert.Equal(new Vector3(-2f, 0f, 0.5f), water[2]);
+            Assert.Equal(new Vector3(1f, 0f, 10.5f), water[6]);
+            Assert.Equal(new Vector3(-2f, 0f, 10.5f), water[8]);
+            Assert.Equal(24, surface.GetComponent<MeshFilter>().mesh.triangles.Length);
+
+            Vector3[] banks = Vertices(border);
+            Assert.Equal(12, banks.Length);
+            Assert.Equal(new[] { new Vector3(1f, 0f, 10.5f), new Vector3(0.75f, 0f, 10.5f), new Vector3(-1.75f, 0f, 10.5f), new Vector3(-2f, 0f, 10.5f) },
+                         banks.Skip(8));
+        }
+    }
+}
