@@ -291,6 +291,14 @@ namespace UnityEngine
             set { this.SetParent(value); }
         }
 
+        internal Transform CloneDetached()
+        {
+            Transform copy = (Transform)this.CloneComponent();
+            copy.parentValue = null;
+            copy.children = new List<Transform>();
+            return copy;
+        }
+
         public int childCount { get { return this.children.Count; } }
 
         public Transform GetChild(int index)
