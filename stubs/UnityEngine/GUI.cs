@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { this.pixels[y * this.width + x] = color; }
-        public Color GetPixel(int x, int y) { return this.pixels[y * this.width + x]; }
         public void Apply() { }
     }
 

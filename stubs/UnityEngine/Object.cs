@@ -43,11 +43,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object other)
         {
             return other is Object o ? this == o : other == null && this.destroyed;
@@ -101,10 +96,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool persistent;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -124,8 +115,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
-
-        public GameObject gameObject { get { return this; } }
 
         public int layer { get; set; }
 
