@@ -56,7 +56,6 @@ namespace UnityEngine
         public float z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; this.z = 0f; }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -248,8 +247,6 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 
         public Vector3 extents { get { return this.size * 0.5f; } }
-        public Vector3 min { get { return this.center - this.extents; } }
-        public Vector3 max { get { return this.center + this.extents; } }
     }
 
     public static class GeometryUtility

@@ -321,8 +321,6 @@ namespace UnityEngine
             get { return this.parentValue == null ? this.localScale : Vector3.Scale(this.parentValue.lossyScale, this.localScale); }
         }
 
-        public Vector3 forward { get { return this.rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 local = this.localPosition + this.localRotation * Vector3.Scale(this.localScale, point);
