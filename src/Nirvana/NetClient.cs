@@ -94,13 +94,21 @@ namespace Nirvana
 
 			Dns.BeginGetHostAddresses(host, delegate(IAsyncResult hostResult)
 			{
-				IPAddress[] hostEntry = Dns.EndGetHostAddresses(hostResult);
+				IPAddress[] hostEntry;
+				try
+				{
+					hostEntry = Dns.EndGetHostAddresses(hostResult);
+				}
+				catch (SocketException)
+				{
+					hostEntry = new IPAddress[0];
+				}
 				if (hostEntry.Length == 0)
 				{
 					logger.LogWarning("Connect failed: can not resolve DNS.");
 					if (completeDelegate != null)
 					{
-						completeDelegate(false);
+						Scheduler.PostTask(() => completeDelegate(false));
 					}
 					return;
 				}
@@ -117,7 +125,7 @@ namespace Nirvana
 					logger.LogWarning("Connect failed: " + exception.Message);
 					if (completeDelegate != null)
 					{
-						completeDelegate(false);
+						Scheduler.PostTask(() => completeDelegate(false));
 					}
 				}
 			}, null);

@@ -44,8 +44,9 @@ namespace Nirvana
 			int add = 0;
 			// start use zero direction
 			Vector3 d0 = Vector3.zero;
-			for (float p = 0; p <= 1.0f; p += step)
+			for (int i = 0; i * step <= 1.0f; ++i)
 			{
+				float p = i * step;
 				float t0 = p;
 				float t1 = p + step;
 

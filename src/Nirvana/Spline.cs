@@ -13,14 +13,15 @@ namespace Nirvana
         private Vector3[] points;
 
         /// <summary>
-        /// The world point at t, where 0 is the first control point and 1 the last; t is clamped.
+        /// The point at t in this spline's own space, where 0 is the first control point and 1 the
+        /// last; t is clamped.
         /// </summary>
         public Vector3 GetPoint(float t)
         {
             if (this.points.Length == 0)
-                return this.transform.position;
+                return Vector3.zero;
             if (this.points.Length == 1)
-                return this.transform.TransformPoint(this.points[0]);
+                return this.points[0];
 
             float f = Mathf.Clamp01(t) * (this.points.Length - 1);
             int i = Mathf.Min(Mathf.FloorToInt(f), this.points.Length - 2);
@@ -31,7 +32,7 @@ namespace Nirvana
             Vector3 p3 = this.points[Mathf.Min(i + 2, this.points.Length - 1)];
             Vector3 point = 0.5f * (2f * p1 + (p2 - p0) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) +
                                     (3f * p1 - p0 - 3f * p2 + p3) * (u * u * u));
-            return this.transform.TransformPoint(point);
+            return point;
         }
     }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public int shortNameHash;
         public float normalizedTime;
-        public float length;
     }
 
     public sealed class AnimationClip : Object
@@ -123,6 +122,7 @@ namespace UnityEngine
         private RuntimeAnimatorController controller;
         private readonly Dictionary<int, float> values = new Dictionary<int, float>();
         private Layer[] layers = new Layer[0];
+        private List<List<RuntimeAnimatorController.State>> states = new List<List<RuntimeAnimatorController.State>>();
 
         public bool isInitialized { get; private set; }
 
@@ -178,8 +178,7 @@ namespace UnityEngine
             return layer.state == null ? new AnimatorStateInfo() : new AnimatorStateInfo
             {
                 shortNameHash = layer.state.hash,
-                normalizedTime = layer.normalizedTime,
-                length = layer.state.length
+                normalizedTime = layer.normalizedTime
             };
         }
 
@@ -205,6 +204,14 @@ namespace UnityEngine
             this.layers = new Layer[definition.layers.Count];
             for (int i = 0; i < this.layers.Length; i++)
                 this.layers[i] = new Layer { pending = definition.layers[i][0].hash };
+            // Each animator gets its own copy of a state's behaviours unless they are shared.
+            this.states = definition.layers.ConvertAll(states => states.ConvertAll(s => new RuntimeAnimatorController.State
+            {
+                hash = s.hash,
+                length = s.length,
+                behaviours = System.Array.ConvertAll(s.behaviours, b => b.GetType().IsDefined(typeof(SharedBetweenAnimatorsAttribute), false)
+                    ? b : (StateMachineBehaviour)Host.CopySerialized(b))
+            }));
         }
 
         internal void Tick(float deltaTime)
@@ -217,8 +224,14 @@ namespace UnityEngine
                 Layer layer = this.layers[i];
                 if (layer.pending != 0)
                 {
-                    RuntimeAnimatorController.State next = this.controller.Definition.layers[i].Find(s => s.hash == layer.pending);
+                    RuntimeAnimatorController.State next = this.states[i].Find(s => s.hash == layer.pending);
                     layer.pending = 0;
+                    if (next == null)
+                    {
+                        Debug.LogWarning("Animator.Play: the state could not be found.");
+                        if (layer.state == null)
+                            next = this.states[i][0];
+                    }
                     if (next != null)
                     {
                         if (layer.state != null)

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (not the engine itself): immediate-mode GUI and textures. Nothing is
 // rendered: every text drawn goes into the frame's transcript (Host.Transcript), and a control
 // returns the value it was given unless the host clicked it (Host.Click) or typed (Host.Type).
+// An image control draws the text "[image]".
 using System;
 
 namespace UnityEngine
@@ -132,6 +133,8 @@ namespace UnityEngine
 
     public static class GUILayout
     {
+        private const string Image = "[image]";
+
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
@@ -152,34 +155,32 @@ namespace UnityEngine
 
         public static void Label(string text, params GUILayoutOption[] options) { Host.Draw(text); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Host.Draw(text); }
-        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { Host.Draw(Image); }
 
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            Host.Draw(text);
-            return Host.Clicked(text);
-        }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Host.Draw(text); }
 
-        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return Host.Draw(Image); }
 
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            Host.Draw(text);
-            return Host.Clicked(text) ? !value : value;
+            return Host.Draw(text) ? !value : value;
         }
 
         public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options)
         {
             for (int i = 0; i < texts.Length; i++)
-            {
-                Host.Draw(texts[i]);
-                if (Host.Clicked(texts[i]))
+                if (Host.Draw(texts[i]))
                     selected = i;
-            }
             return selected;
         }
 
-        public static int Toolbar(int selected, Texture[] images, GUIStyle style, params GUILayoutOption[] options) { return selected; }
+        public static int Toolbar(int selected, Texture[] images, GUIStyle style, params GUILayoutOption[] options)
+        {
+            for (int i = 0; i < images.Length; i++)
+                if (Host.Draw(Image))
+                    selected = i;
+            return selected;
+        }
 
         public static float HorizontalSlider(float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] options)
         {

@@ -233,8 +233,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
 
-        public Plane(Vector3 inNormal, float d) { this.normal = inNormal; this.distance = d; }
-
         public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(this.normal, point) + this.distance; }
     }
 

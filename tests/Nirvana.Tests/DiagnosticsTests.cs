@@ -54,10 +54,24 @@ namespace Nirvana.Tests
             Host.PressKey(KeyCode.F1);
             Host.RunFrame(0.02f);
 
-            Assert.Equal(new[] { "Diagnostics Bench", "Generic", "FPS", "Memory", "Log" }, Host.Transcript.Take(5));
+            Assert.Equal(new[] { "Diagnostics Bench", "[image]", "Generic", "FPS", "Memory", "Log" }, Host.Transcript.Take(6));
             Assert.Contains("System: ", Host.Transcript);
             Assert.Contains(Host.Transcript, text => text.StartsWith("CPU: "));
             Assert.Contains("Application version: 1.0", Host.Transcript);
+        }
+
+        [Fact]
+        public void CloseIconHidesTheBench()
+        {
+            NewSystem();
+            Host.PressKey(KeyCode.F1);
+            Host.RunFrame(0.02f);
+
+            Host.Click("[image]");
+            Host.RunFrame(0.02f);
+            Host.RunFrame(0.02f);
+
+            Assert.False(BenchShown());
         }
 
         [Fact]
@@ -94,12 +108,16 @@ namespace Nirvana.Tests
         {
             DiagnosticsSystem system = NewSystem();
             object fps = Host.Get(system, "fpsProfiler");
-            Host.Set(fps, "dockAnchor", DiagnosticsDockAnchor.TopRight);
             for (int i = 0; i < 16; i++)
                 Host.RunFrame(0.0625f);
-
-            Assert.Contains(Host.Transcript, text => text.Contains("<b>FPS: 16 [62.5ms] </b>"));
             OpenPage("FPS");
+            // The bench's close icon is the first image; the dock ribbon's entries follow in anchor order.
+            Host.Click("[image]", 1 + (int)DiagnosticsDockAnchor.TopRight);
+            Host.RunFrame(0.02f);
+            Host.RunFrame(0.02f);
+
+            Assert.Equal(DiagnosticsDockAnchor.TopRight, Host.Get(fps, "dockAnchor"));
+            Assert.Contains(Host.Transcript, text => text.Contains("<b>FPS: 16 [62.5ms] </b>"));
             Assert.Contains(Host.Transcript, text => text.StartsWith("<color=#FF4747FF><b>FPS: 16 [62.5ms]</b>"));
             Assert.Equal(60, Host.Get(fps, "sampleWindowLength"));
         }

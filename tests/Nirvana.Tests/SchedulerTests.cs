@@ -110,18 +110,21 @@ namespace Nirvana.Tests
         }
 
         [Fact]
-        public void NetClientConnectToAPortWhereNothingListensCallsBackFalse()
+        public void NetClientConnectToAnUnresolvableNameOrAPortWhereNothingListensCallsBackFalseInAFrame()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            bool? connected = null;
+            int mainThread = Environment.CurrentManagedThreadId;
+            List<string> outcomes = new List<string>();
+            NetClient.ConnectDelegate record = ok => outcomes.Add(ok + (Environment.CurrentManagedThreadId == mainThread ? " in a frame" : " elsewhere"));
 
-            new NetClient().Connect(IPAddress.Loopback.ToString(), port, ok => connected = ok);
+            new NetClient().Connect("nowhere.invalid", port, record);
+            new NetClient().Connect(IPAddress.Loopback.ToString(), port, record);
 
-            RunFramesUntil(() => connected != null);
-            Assert.False(connected);
+            RunFramesUntil(() => outcomes.Count == 2);
+            Assert.Equal(new[] { "False in a frame", "False in a frame" }, outcomes);
         }
 
         [Fact]
@@ -155,9 +158,11 @@ namespace Nirvana.Tests
         }
 
         [Fact]
-        public void MacAddressIsHexDigitsOrEmpty()
+        public void MacAddressIsAHardwareAddressNotTheLoopbacksZeros()
         {
-            Assert.Matches("^[0-9A-F]*$", NetworkInfo.GetMacAddress());
+            string mac = NetworkInfo.GetMacAddress();
+            Assert.Matches("^[0-9A-F]*$", mac);
+            Assert.NotEqual("000000000000", mac);
         }
     }
 }

@@ -77,14 +77,19 @@ namespace Nirvana.Tests
         [Fact]
         public void RiverRunsTheWholePathWithBanksOnWallsOrHalfMaxWidthOut()
         {
-            // A straight path along +z, with a bank wall 1 to its right (+x) and none to its left.
-            Wall(new Vector3(1.5f, 0f, 5f), new Vector3(1f, 10f, 40f), ShoreLayer);
+            // A straight path along +z, away from the origin, with a bank wall 1.25 to its +x side
+            // and one 2 to its -x side.
+            Vector3 origin = new Vector3(100f, 0f, 50f);
+            Wall(origin + new Vector3(1.75f, 0f, 10f), new Vector3(1f, 10f, 40f), ShoreLayer);
+            Wall(origin + new Vector3(-2.5f, 0f, 10f), new Vector3(1f, 10f, 40f), ShoreLayer);
             Spline path = new GameObject("Path").AddComponent<Spline>();
-            Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 10f) });
-            RiverSurface surface = Host.Set(NewBuilder<RiverSurface>(0.25f), "path", path);
-            RiverBorder border = Host.Set(NewBuilder<RiverBorder>(0.25f), "path", path);
-            Host.Set(surface, "maxWidth", 4f);
-            Host.Set(border, "maxWidth", 4f);
+            path.transform.position = origin;
+            Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 20f) });
+            RiverSurface surface = Host.Set(NewBuilder<RiverSurface>(0.1f), "path", path);
+            RiverBorder border = Host.Set(NewBuilder<RiverBorder>(0.1f), "path", path);
+            surface.transform.position = border.transform.position = origin;
+            Host.Set(surface, "maxWidth", 6f);
+            Host.Set(border, "maxWidth", 6f);
 
             surface.BuildMesh();
             border.BuildMesh();
@@ -92,16 +97,13 @@ namespace Nirvana.Tests
             // Sections at the first two samples and the last; the straight ones between are dropped.
             Vector3[] water = Vertices(surface);
             Assert.Equal(9, water.Length);
-            Assert.Equal(new Vector3(1f, 0f, 0.5f), water[0]);
-            Assert.Equal(new Vector3(0f, 0f, 0.5f), water[1]);
-            Assert.Equal(new Vector3(-2f, 0f, 0.5f), water[2]);
-            Assert.Equal(new Vector3(1f, 0f, 10.5f), water[6]);
-            Assert.Equal(new Vector3(-2f, 0f, 10.5f), water[8]);
+            Assert.Equal(new[] { new Vector3(1.25f, 0f, 0.5f), new Vector3(0f, 0f, 0.5f), new Vector3(-2f, 0f, 0.5f) }, water.Take(3));
+            Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(0f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) }, water.Skip(6));
             Assert.Equal(24, surface.GetComponent<MeshFilter>().mesh.triangles.Length);
 
             Vector3[] banks = Vertices(border);
             Assert.Equal(12, banks.Length);
-            Assert.Equal(new[] { new Vector3(1f, 0f, 10.5f), new Vector3(0.75f, 0f, 10.5f), new Vector3(-1.75f, 0f, 10.5f), new Vector3(-2f, 0f, 10.5f) },
+            Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(1f, 0f, 20.5f), new Vector3(-1.75f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) },
                          banks.Skip(8));
         }
     }
