@@ -30,9 +30,8 @@ namespace Nirvana
             Vector3 p1 = this.points[i];
             Vector3 p2 = this.points[i + 1];
             Vector3 p3 = this.points[Mathf.Min(i + 2, this.points.Length - 1)];
-            Vector3 point = 0.5f * (2f * p1 + (p2 - p0) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) +
-                                    (3f * p1 - p0 - 3f * p2 + p3) * (u * u * u));
-            return point;
+            return 0.5f * (2f * p1 + (p2 - p0) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) +
+                           (3f * p1 - p0 - 3f * p2 + p3) * (u * u * u));
         }
     }
 }
