@@ -353,7 +353,7 @@ if (!Profiler.supported)
     mMemoryText.Remove(0, mMemoryText.Length);
     mMemoryText.Append("<size=");
     mMemoryText.Append(dockFontSize);
-    mMemoryText.Append("><color=FF4747FF><b>The unity profiler is disabled, can not show memory information.</b></color></size>");
+    mMemoryText.Append("><color=#FF4747FF><b>The unity profiler is disabled, can not show memory information.</b></color></size>");
     return mMemoryText.ToString();
 }
 mMemoryText.Remove(0, mMemoryText.Length);
@@ -362,7 +362,7 @@ mMemoryText.Append(dockFontSize);
 mMemoryText.Append('>');
 if (dockTotalMemory)
 {
-    mMemoryText.Append("<color=47FF6EFF><b>Total Allocated: ");
+    mMemoryText.Append("<color=#47FF6EFF><b>Total Allocated: ");
     // Dividing by 1048576 turns bytes into MB with integer division, so 1.9 MB shows as 1.
     mMemoryText.Append(Profiler.GetTotalAllocatedMemoryLong() / 1048576);
     mMemoryText.Append(" / ");
@@ -371,7 +371,7 @@ if (dockTotalMemory)
 }
 if (dockMonoMemory)
 {
-    mMemoryText.Append("<color=47FF6EFF><b>Mono: ");
+    mMemoryText.Append("<color=#47FF6EFF><b>Mono: ");
     mMemoryText.Append(Profiler.GetMonoUsedSizeLong() / 1048576);
     mMemoryText.Append(" / ");
     mMemoryText.Append(Profiler.GetMonoHeapSizeLong() / 1048576);
@@ -402,7 +402,7 @@ if (Profiler.supported)
     ShowMemoryProgress("Memory Usage", Profiler.GetTotalAllocatedMemoryLong(), Profiler.GetTotalReservedMemoryLong());
     GUILayout.EndHorizontal();
 }
-else GUILayout.Label("<color=FF4747FF><b>The unity profiler is disabled, can not show memory information.</b></color>");
+else GUILayout.Label("<color=#FF4747FF><b>The unity profiler is disabled, can not show memory information.</b></color>");
 warningMemoryPercent = GuiWidgets.DrawSlider(warningMemoryPercent, "Memory Warning Percent: ", 0f, 1f);
 criticalMemoryPercent = GuiWidgets.DrawSlider(criticalMemoryPercent, "Critical Warning Percent: ", 0f, 1f);
 GUILayout.BeginHorizontal();

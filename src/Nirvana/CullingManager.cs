@@ -43,7 +43,8 @@ namespace Nirvana {
           }
         }
 
-        if (!visible) {
+        // A renderer that is already disabled is left alone, so restoring does not show it.
+        if (!visible && renderer.UnityRenderer.enabled) {
           renderer.UnityRenderer.enabled = false;
           this.toRestoreRenderers.Add(renderer);
         }

@@ -131,6 +131,8 @@ namespace Nirvana
             var hits = Physics.RaycastAll(transform.position, transform.rotation * dir, maxRadius, raycastMask);
             if (hits != null && hits.Length > 0)
             {
+                // The hits come in no set order; the nearest is the shore.
+                System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
                 return transform.InverseTransformPoint(hits[0].point);
             }
             else

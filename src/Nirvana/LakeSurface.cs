@@ -113,6 +113,8 @@ namespace Nirvana
 			RaycastHit[] hits = Physics.RaycastAll(transform.position, transform.rotation * inDirection, maxRadius, raycastMask);
 			if (hits != null && hits.Length > 0)
 			{
+				// The hits come in no set order; the nearest is the shore.
+				System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 				return transform.InverseTransformPoint(hits[0].point);
 			}
 			else

@@ -82,8 +82,9 @@ namespace Nirvana
 
 		public void Connect(string host, int port, ConnectDelegate completeDelegate = null)
 		{
-			// A second Connect while a socket exists fails at once instead of replacing it.
-			if (socket != null)
+			// A second Connect while the socket is connected fails at once instead of replacing
+			// it; a socket that failed to connect or was disconnected is replaced.
+			if (socket != null && socket.Connected)
 			{
 				if (completeDelegate != null)
 				{

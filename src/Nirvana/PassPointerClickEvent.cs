@@ -6,9 +6,8 @@ namespace Nirvana
     {
         public void OnPointerClick(PointerEventData eventData)
         {
-            // Submit goes first so a button beneath acts as if activated, then the click itself is
-            // passed down.
-            PassEventDown(eventData, ExecuteEvents.submitHandler);
+            // Only the click is passed down: a button beneath acts on a click and on a submit
+            // alike, so passing both would fire it twice.
             PassEventDown(eventData, ExecuteEvents.pointerClickHandler);
         }
     }

@@ -63,17 +63,20 @@ namespace Nirvana
 				Vector3 p5 = c0 + 0.5f * maxWidth * n0;
 				Vector3 p6 = c0 + 0.5f * maxWidth * n1;
 
-				// detect from the mid to left
-				RaycastHit[] hits0 = Physics.RaycastAll(transform.position + c0, n0, 0.5f * maxWidth, raycastMask);
+				// detect from the mid to left; the points and directions are local, the rays world,
+				// and the hits come in no set order, so the nearest is taken
+				RaycastHit[] hits0 = Physics.RaycastAll(transform.TransformPoint(c0), transform.rotation * n0, 0.5f * maxWidth, raycastMask);
 				if (hits0 != null && hits0.Length > 0)
 				{
+					System.Array.Sort(hits0, (a, b) => a.distance.CompareTo(b.distance));
 					p5 = transform.InverseTransformPoint(hits0[0].point);
 				}
 
 				// detect from the mid to right
-				RaycastHit[] hits1 = Physics.RaycastAll(transform.position + c0, n1, 0.5f * maxWidth, raycastMask);
+				RaycastHit[] hits1 = Physics.RaycastAll(transform.TransformPoint(c0), transform.rotation * n1, 0.5f * maxWidth, raycastMask);
 				if (hits1 != null && hits1.Length > 0)
 				{
+					System.Array.Sort(hits1, (a, b) => a.distance.CompareTo(b.distance));
 					p6 = transform.InverseTransformPoint(hits1[0].point);
 				}
 

@@ -37,9 +37,7 @@ namespace Nirvana
                             nameToGo.ContainsKey(pair.Name));
                         nameToGo.Add(pair.Name, pair.Widget);
                     }
-                    // After the first lookup the map is the only source; the serialized array is
-                    // released and never rebuilt for this instance.
-                    binds = null;
+                    // The serialized array stays, since Sort, Search and GetAllKeys still read it.
                 }
             }
             return nameToGo;

@@ -24,7 +24,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>The hits of the ray on enabled colliders whose layer is in the mask, nearest first.</summary>
+        /// <summary>The hits of the ray on enabled colliders whose layer is in the mask, in no set order
+        /// (here the order the colliders were added), as the engine promises none.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
             Vector3 dir = direction.normalized;
@@ -58,7 +59,6 @@ namespace UnityEngine
                 if (!missed && enter > 0f)
                     hits.Add(new RaycastHit { point = origin + dir * enter, distance = enter, collider = box });
             }
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
     }

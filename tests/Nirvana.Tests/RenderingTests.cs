@@ -44,11 +44,14 @@ namespace Nirvana.Tests
             MeshRenderer front = NewRenderer("Front", new Bounds(new Vector3(0f, 0f, 10f), Vector3.one));
             MeshRenderer behind = NewRenderer("Behind", new Bounds(new Vector3(0f, 0f, -10f), Vector3.one));
             MeshRenderer unbounded = NewRenderer("Unbounded");
+            MeshRenderer hidden = NewRenderer("Hidden", new Bounds(new Vector3(0f, 0f, -10f), Vector3.one));
+            hidden.enabled = false;
             probe.Watched.AddRange(new Renderer[] { front, behind, unbounded });
 
             Host.RunFrame(0.02f);
             Assert.Equal(new[] { true, false, true }, probe.EnabledAtCull);
             Assert.True(behind.enabled);
+            Assert.False(hidden.enabled);
 
             behind.GetComponent<NirvanaRenderer>().enabled = false;
             Host.RunFrame(0.02f);

@@ -27,6 +27,15 @@ namespace Nirvana.Tests
             Assert.True(condition());
         }
 
+        private static int PortWhereNothingListens()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         private static byte[] Frame(params byte[] payload)
         {
             return BitConverter.GetBytes(payload.Length).Concat(payload).ToArray();
@@ -112,10 +121,7 @@ namespace Nirvana.Tests
         [Fact]
         public void NetClientConnectToAnUnresolvableNameOrAPortWhereNothingListensCallsBackFalseInAFrame()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = PortWhereNothingListens();
             int mainThread = Environment.CurrentManagedThreadId;
             List<string> outcomes = new List<string>();
             NetClient.ConnectDelegate record = ok => outcomes.Add(ok + (Environment.CurrentManagedThreadId == mainThread ? " in a frame" : " elsewhere"));
@@ -125,6 +131,27 @@ namespace Nirvana.Tests
 
             RunFramesUntil(() => outcomes.Count == 2);
             Assert.Equal(new[] { "False in a frame", "False in a frame" }, outcomes);
+        }
+
+        [Fact]
+        public void NetClientConnectsAgainAfterAFailedConnectAndAfterDisconnect()
+        {
+            int port = PortWhereNothingListens();
+            NetClient client = new NetClient();
+            List<bool> outcomes = new List<bool>();
+            client.Connect(IPAddress.Loopback.ToString(), port, ok => outcomes.Add(ok));
+            RunFramesUntil(() => outcomes.Count == 1);
+
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            for (int i = 0; i < 2; i++)
+            {
+                client.Connect(IPAddress.Loopback.ToString(), port, ok => outcomes.Add(ok));
+                RunFramesUntil(() => outcomes.Count == 2 + i);
+                client.Disconnect();
+            }
+            listener.Stop();
+            Assert.Equal(new[] { false, true, true }, outcomes);
         }
 
         [Fact]

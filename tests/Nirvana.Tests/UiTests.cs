@@ -144,7 +144,7 @@ namespace Nirvana.Tests
             ExecuteEvents.Execute(overlay, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(overlay, data, ExecuteEvents.pointerClickHandler);
 
-            Assert.Equal(new[] { "down", "up", "submit", "click" }, button.Received);
+            Assert.Equal(new[] { "down", "up", "click" }, button.Received);
             Assert.Empty(panel.Received);
         }
 
@@ -167,6 +167,7 @@ namespace Nirvana.Tests
             Assert.Same(ok, bind.Find("ok_button"));
             Assert.Same(title, bind.Find("title"));
             Assert.Null(bind.Find("missing"));
+            Assert.Equal(new[] { "cancel_button" }, bind.Search("can").Select(p => p.Name));
         }
     }
 }

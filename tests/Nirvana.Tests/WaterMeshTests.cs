@@ -38,7 +38,9 @@ namespace Nirvana.Tests
         [Fact]
         public void LakeEdgesLieOnTheShoreWallsOfTheMaskOrAtMaxRadius()
         {
-            // A shore wall 5 ahead (+z) and one 5 to the right (+x) on a layer outside the mask.
+            // A shore wall 5 ahead (+z), behind a farther one made first, and one 5 to the right (+x)
+            // on a layer outside the mask.
+            Wall(new Vector3(0f, 0f, 20.5f), new Vector3(100f, 10f, 1f), ShoreLayer);
             Wall(new Vector3(0f, 0f, 5.5f), new Vector3(100f, 10f, 1f), ShoreLayer);
             Wall(new Vector3(5.5f, 0f, 0f), new Vector3(1f, 10f, 100f), ShoreLayer + 1);
             LakeSurface surface = NewBuilder<LakeSurface>(90f);
@@ -75,36 +77,45 @@ namespace Nirvana.Tests
         }
 
         [Fact]
-        public void RiverRunsTheWholePathWithBanksOnWallsOrHalfMaxWidthOut()
+        public void RiverRunsTheWholePathWithBanksOnWallsOrHalfMaxWidthOutHoweverItIsTurned()
         {
-            // A straight path along +z, away from the origin, with a bank wall 1.25 to its +x side
-            // and one 2 to its -x side.
-            Vector3 origin = new Vector3(100f, 0f, 50f);
-            Wall(origin + new Vector3(1.75f, 0f, 10f), new Vector3(1f, 10f, 40f), ShoreLayer);
-            Wall(origin + new Vector3(-2.5f, 0f, 10f), new Vector3(1f, 10f, 40f), ShoreLayer);
-            Spline path = new GameObject("Path").AddComponent<Spline>();
-            path.transform.position = origin;
-            Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 20f) });
-            RiverSurface surface = Host.Set(NewBuilder<RiverSurface>(0.1f), "path", path);
-            RiverBorder border = Host.Set(NewBuilder<RiverBorder>(0.1f), "path", path);
-            surface.transform.position = border.transform.position = origin;
-            Host.Set(surface, "maxWidth", 6f);
-            Host.Set(border, "maxWidth", 6f);
+            // The river as it stands, then turned a quarter about y so that its path runs along +x;
+            // boxes do not turn, so the walls' sizes are turned by hand.
+            foreach (bool turned in new[] { false, true })
+            {
+                Host.LoadScene();
+                Quaternion turn = turned ? new Quaternion(0f, Mathf.Sqrt(0.5f), 0f, Mathf.Sqrt(0.5f)) : Quaternion.identity;
+                // A straight path along local +z, away from the origin, with a bank wall 1.25 to
+                // its +x side and one 2 to its -x side.
+                Vector3 origin = new Vector3(100f, 0f, 50f);
+                Vector3 size = turned ? new Vector3(40f, 10f, 1f) : new Vector3(1f, 10f, 40f);
+                Wall(origin + turn * new Vector3(1.75f, 0f, 10f), size, ShoreLayer);
+                Wall(origin + turn * new Vector3(-2.5f, 0f, 10f), size, ShoreLayer);
+                Spline path = new GameObject("Path").AddComponent<Spline>();
+                path.transform.position = origin;
+                Host.Set(path, "points", new[] { Vector3.zero, new Vector3(0f, 0f, 20f) });
+                RiverSurface surface = Host.Set(NewBuilder<RiverSurface>(0.1f), "path", path);
+                RiverBorder border = Host.Set(NewBuilder<RiverBorder>(0.1f), "path", path);
+                surface.transform.position = border.transform.position = origin;
+                surface.transform.localRotation = border.transform.localRotation = turn;
+                Host.Set(surface, "maxWidth", 6f);
+                Host.Set(border, "maxWidth", 6f);
 
-            surface.BuildMesh();
-            border.BuildMesh();
+                surface.BuildMesh();
+                border.BuildMesh();
 
-            // Sections at the first two samples and the last; the straight ones between are dropped.
-            Vector3[] water = Vertices(surface);
-            Assert.Equal(9, water.Length);
-            Assert.Equal(new[] { new Vector3(1.25f, 0f, 0.5f), new Vector3(0f, 0f, 0.5f), new Vector3(-2f, 0f, 0.5f) }, water.Take(3));
-            Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(0f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) }, water.Skip(6));
-            Assert.Equal(24, surface.GetComponent<MeshFilter>().mesh.triangles.Length);
+                // Sections at the first two samples and the last; the straight ones between are dropped.
+                Vector3[] water = Vertices(surface);
+                Assert.Equal(9, water.Length);
+                Assert.Equal(new[] { new Vector3(1.25f, 0f, 0.5f), new Vector3(0f, 0f, 0.5f), new Vector3(-2f, 0f, 0.5f) }, water.Take(3));
+                Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(0f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) }, water.Skip(6));
+                Assert.Equal(24, surface.GetComponent<MeshFilter>().mesh.triangles.Length);
 
-            Vector3[] banks = Vertices(border);
-            Assert.Equal(12, banks.Length);
-            Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(1f, 0f, 20.5f), new Vector3(-1.75f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) },
-                         banks.Skip(8));
+                Vector3[] banks = Vertices(border);
+                Assert.Equal(12, banks.Length);
+                Assert.Equal(new[] { new Vector3(1.25f, 0f, 20.5f), new Vector3(1f, 0f, 20.5f), new Vector3(-1.75f, 0f, 20.5f), new Vector3(-2f, 0f, 20.5f) },
+                             banks.Skip(8));
+            }
         }
     }
 }
