@@ -36,11 +36,11 @@ namespace Diagnostics
 
             GUILayout.BeginArea(window, GuiStyles.Window());
 
-            bool flag = true;
+            bool open = true;
             GUILayout.BeginHorizontal(GuiStyles.PanelBox());
             GUILayout.Space(20);
             GUILayout.Label("Diagnostics Bench", GuiStyles.TitleLabel());
-            if (GuiWidgets.DrawIconButton()) flag = false;
+            if (GuiWidgets.DrawIconButton()) open = false;
             GUILayout.EndHorizontal();
 
             // Titles are rebuilt only after AddPage marks them dirty, so a page's GetTitle is read
@@ -67,7 +67,7 @@ namespace Diagnostics
             GUILayout.EndVertical();
 
             GUILayout.EndArea();
-            return flag;
+            return open;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Diagnostics
         [SerializeField] [Tooltip("Whether dock the fps min max value to the anchor.")] private bool dockFPSMinMax = true;
 
         private int frameRate;
-        private int frameRateSamples;
+        private int frameRateAverage;
         private int frameRateMinimum;
         private int frameRateMaximum;
         private float frameRateTiming;
@@ -53,7 +53,7 @@ namespace Diagnostics
         /// <summary>
         /// Starts true so the docked text is built at least once before any sample completes.
         /// </summary>
-        private bool dockable = true;
+        private bool dirty = true;
 
         /// <summary>
         /// StringBuilder buffer for control FPS simple panel string concatenating.
@@ -75,17 +75,17 @@ namespace Diagnostics
         /// <returns><c>true</c>, if the docking content has changed, <c>false</c> otherwise.</returns>
         public bool IsDirty()
         {
-            // Returns the dirty flag stored in dockable; nothing in this class clears it, so the
-            // caller is expected to reset it after rebuilding the docked text.
-            return dockable;
+            // Nothing in this class clears the flag, so the caller is expected to reset it after
+            // rebuilding the docked text.
+            return dirty;
         }
 
         /// <summary>
         /// Sets whether the docking content has changed.
         /// </summary>
-        public void SetIsDirty(bool dockable)
+        public void SetIsDirty(bool dirty)
         {
-            this.dockable = dockable;
+            this.dirty = dirty;
         }
 
         /// <summary>
@@ -127,10 +127,9 @@ namespace Diagnostics
             if (dockFPSAverage)
             {
                 sb.Append("<color=#");
-                // frameRateSamples holds the window average, not a sample count.
-                sb.Append(GetFPSColorString(frameRateSamples));
+                sb.Append(GetFPSColorString(frameRateAverage));
                 sb.Append("><b>AVG: ");
-                sb.Concat(frameRateSamples);
+                sb.Concat(frameRateAverage);
                 sb.Append("</b></color>\n");
             }
 
@@ -187,7 +186,7 @@ namespace Diagnostics
         internal void ResetSamples()
         {
             frameRate = 0;
-            frameRateSamples = 0;
+            frameRateAverage = 0;
 
             // Sentinels so the first real sample replaces both; until then the docked MIN and MAX
             // show these extreme values.
@@ -248,7 +247,7 @@ namespace Diagnostics
                 }
 
                 // Integer average; Count is at least one here because a sample was just enqueued.
-                frameRateSamples = sum / frameRateSampleWindow.Count;
+                frameRateAverage = sum / frameRateSampleWindow.Count;
 
                 // Marks the docked text for rebuilding only when a new sample exists, not every
                 // frame.
@@ -280,7 +279,7 @@ namespace Diagnostics
 
                 // Bar heights are scaled so the window maximum fills the 100-pixel chart; a sample
                 // of 30 with a maximum of 60 draws a 50-pixel bar.
-                GuiWidgets.DrawVerticalBar((100f * sample) / (float)frameRateMaximum, 100f);
+                GuiWidgets.DrawVerticalBar((100f * sample) / frameRateMaximum, 100f);
             }
 
             // Empty bars pad the chart to the window length so its width stays constant while the
@@ -297,56 +296,56 @@ namespace Diagnostics
             string content = string.Format("<color=#{0}><b>FPS: {1} [{2}ms]</b></color> <color=#{3}><b>AVG: {4}</b></color> <color=#{5}><b>MIN: {6}</b></color> <color=#{7}><b>MAX: {8}</b></color>",
                                            GetFPSColorString(frameRate),
                                            frameRate,
-                                           (1000f / (float)frameRate),
-                                           GetFPSColorString(frameRateSamples),
-                                           frameRateSamples,
+                                           (1000f / frameRate),
+                                           GetFPSColorString(frameRateAverage),
+                                           frameRateAverage,
                                            GetFPSColorString(frameRateMinimum),
                                            frameRateMinimum,
                                            GetFPSColorString(frameRateMaximum),
                                            frameRateMaximum);
-            GUILayout.Label(content.ToString());
+            GUILayout.Label(content);
         }
 
         private void DrawSamplerStatistics()
         {
             this.sampleInterval = GuiWidgets.DrawSlider(sampleInterval, "Sample Interval: ", 0.1f, 10f);
             // The slider takes the field's own range of 10 to 200.
-            this.sampleWindowLength = (int)GuiWidgets.DrawSlider((float)sampleWindowLength, "Samples Window Length: ", 10f, 200f);
+            this.sampleWindowLength = (int)GuiWidgets.DrawSlider(sampleWindowLength, "Samples Window Length: ", 10f, 200f);
             // The float slider result is truncated to an int, so the thresholds only take whole
             // values.
-            this.warningFPSValue = (int)GuiWidgets.DrawSlider((float)warningFPSValue, "FPS Warning Value: ", 0f, 100f);
-            this.criticalFPSValue = (int)GuiWidgets.DrawSlider((float)criticalFPSValue, "FPS Critical Value: ", 0f, 100f);
+            this.warningFPSValue = (int)GuiWidgets.DrawSlider(warningFPSValue, "FPS Warning Value: ", 0f, 100f);
+            this.criticalFPSValue = (int)GuiWidgets.DrawSlider(criticalFPSValue, "FPS Critical Value: ", 0f, 100f);
         }
 
         private void DrawDockerController()
         {
-            DiagnosticsDockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor: ");
+            DiagnosticsDockAnchor anchor = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor: ");
             // Only real changes mark the docked text dirty, since these controls return a value
             // every GUI pass.
-            if (dockAnchor != enabled)
+            if (dockAnchor != anchor)
             {
-                dockable = true;
-                dockAnchor = enabled;
+                dirty = true;
+                dockAnchor = anchor;
             }
 
             int fontSize = (Int32)GuiWidgets.DrawSlider(dockFontSize, "Dock Font Size", 5f, 25f);
             if (dockFontSize != fontSize)
             {
-                dockable = true;
+                dirty = true;
                 dockFontSize = fontSize;
             }
 
             Boolean enableFPSAverage = GuiWidgets.DrawBoolToggle(dockFPSAverage, "Dock FPS Average");
             if (dockFPSAverage != enableFPSAverage)
             {
-                dockable = true;
+                dirty = true;
                 dockFPSAverage = enableFPSAverage;
             }
 
             Boolean enableFPSMinMax = GuiWidgets.DrawBoolToggle(dockFPSMinMax, "Dock FPS Min Max");
             if (dockFPSMinMax != enableFPSMinMax)
             {
-                dockable = true;
+                dirty = true;
                 dockFPSMinMax = enableFPSMinMax;
             }
         }

@@ -11,32 +11,32 @@ namespace Diagnostics
     /// </summary>
     internal static class GuiWidgets
     {
-        private static Texture2D crosshair;
+        private static Texture2D closeIcon;
         private static Texture2D[] dock;
         private static Texture2D background;
 
         /// <summary>
         /// Enabled and disabled string constants.
         /// </summary>
-        private static readonly string[] corner = new[] { "ON", "OFF" };
+        private static readonly string[] onOffLabels = new[] { "ON", "OFF" };
 
         /// <summary>
-        /// Gets the texture for control control docker.
+        /// Gets the texture of the close icon.
         /// </summary>
-        /// <returns>The texture for control control docker.</returns>
-        private static Texture2D GetDockerCrosshairTexture()
+        /// <returns>The texture of the close icon.</returns>
+        private static Texture2D GetCloseIconTexture()
         {
             // A Unity null check, so the texture is rebuilt if the cached one was destroyed.
-            if (crosshair == null)
-                crosshair = TextureMaker.Cross(22, 4, Color.white, Color.clear);
+            if (closeIcon == null)
+                closeIcon = TextureMaker.Cross(22, 4, Color.white, Color.clear);
 
-            return crosshair;
+            return closeIcon;
         }
 
         /// <summary>
-        /// Gets the textures for control control docker.
+        /// Gets the textures of the dock anchor ribbon.
         /// </summary>
-        /// <returns>The textures for control control docker.</returns>
+        /// <returns>The textures of the dock anchor ribbon.</returns>
         private static Texture2D[] GetDockerAnchorTexture()
         {
             // Element order has to match the DiagnosticsDockAnchor values, because DrawDockerRibbon casts the
@@ -85,7 +85,7 @@ namespace Diagnostics
                 GUILayout.Label(label);
                 // Maps true to the ON button and false to the OFF button.
                 Int32 index = value ? 0 : 1;
-                index = GUILayout.Toolbar(index, corner, GuiStyles.SelectableButton(), GUILayout.Width(200f));
+                index = GUILayout.Toolbar(index, onOffLabels, GuiStyles.SelectableButton(), GUILayout.Width(200f));
                 value = (index == 0);
             }
             GUILayout.EndHorizontal();
@@ -110,7 +110,7 @@ namespace Diagnostics
 
         public static Boolean DrawIconButton()
         {
-            return GUILayout.Button(GetDockerCrosshairTexture(), GuiStyles.SmallButton());
+            return GUILayout.Button(GetCloseIconTexture(), GuiStyles.SmallButton());
         }
 
         /// <summary>

@@ -66,9 +66,9 @@ namespace Diagnostics
             // previous one within 0.5 seconds, so the third one triggers.
             if (DetectHotSpots())
             {
-                float deta = Time.unscaledTime - hotSpotActiveTime;
+                float delta = Time.unscaledTime - hotSpotActiveTime;
 
-                if (deta < 0.5f)
+                if (delta < 0.5f)
                 {
                     if (++hotSpotActiveClickCount >= 2)
                     {

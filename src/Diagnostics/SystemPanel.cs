@@ -28,7 +28,7 @@ namespace Diagnostics
         /// <summary>
         /// Starts true so the docked device text is built on first use.
         /// </summary>
-        private Boolean dockable = true;
+        private Boolean dirty = true;
 
         /// <summary>
         /// StringBuilder buffer for control device information simple panel string concatenating.
@@ -51,15 +51,15 @@ namespace Diagnostics
         public Boolean IsDirty()
         {
             // The dirty flag is set here but never cleared; clearing it is left to the caller.
-            return dockable;
+            return dirty;
         }
 
         /// <summary>
         /// Sets whether the docking content has changed.
         /// </summary>
-        public void SetIsDirty(Boolean flag)
+        public void SetIsDirty(Boolean dirty)
         {
-            dockable = flag;
+            this.dirty = dirty;
         }
 
         /// <summary>
@@ -196,24 +196,19 @@ namespace Diagnostics
         /// </summary>
         private void DrawDeviceInformation()
         {
-            String label01 = String.Format("CPU: {0} [{1}] cores", SystemInfo.processorType, SystemInfo.processorCount);
-            GUILayout.Label(label01);
+            GUILayout.Label(String.Format("CPU: {0} [{1}] cores", SystemInfo.processorType, SystemInfo.processorCount));
 
-            String label02 = String.Format("GPU: {0}, API: {1}", SystemInfo.graphicsDeviceName, SystemInfo.graphicsDeviceVersion);
-            GUILayout.Label(label02);
+            GUILayout.Label(String.Format("GPU: {0}, API: {1}", SystemInfo.graphicsDeviceName, SystemInfo.graphicsDeviceVersion));
 
-            String label04 = String.Format("RAM: {0}MB, VRAM: {1} MB", SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize);
-            GUILayout.Label(label04);
+            GUILayout.Label(String.Format("RAM: {0}MB, VRAM: {1} MB", SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize));
 
-            String label05 = String.Format("Screen: {0}x{1}@{2}Hz, Window: {3}x{4}, DPI: {5}",
+            GUILayout.Label(String.Format("Screen: {0}x{1}@{2}Hz, Window: {3}x{4}, DPI: {5}",
                                            Screen.currentResolution.width,
                                            Screen.currentResolution.height,
                                            Screen.currentResolution.refreshRate,
                                            Screen.width,
                                            Screen.height,
-                                           Screen.dpi);
-
-            GUILayout.Label(label05);
+                                           Screen.dpi));
         }
 
         /// <summary>
@@ -221,20 +216,15 @@ namespace Diagnostics
         /// </summary>
         private void DrawApplicationInformation()
         {
-            String label01 = String.Format("Application version: {0}", Application.version);
-            GUILayout.Label(label01);
+            GUILayout.Label(String.Format("Application version: {0}", Application.version));
 
-            String label02 = String.Format("Unity version: {0}", Application.unityVersion);
-            GUILayout.Label(label02);
+            GUILayout.Label(String.Format("Unity version: {0}", Application.unityVersion));
 
-            String label03 = String.Format("Company: {0}", Application.companyName);
-            GUILayout.Label(label03);
+            GUILayout.Label(String.Format("Company: {0}", Application.companyName));
 
-            String label04 = String.Format("Product: {0}", Application.productName);
-            GUILayout.Label(label04);
+            GUILayout.Label(String.Format("Product: {0}", Application.productName));
 
-            String label05 = String.Format("Language: {0}", Application.systemLanguage);
-            GUILayout.Label(label05);
+            GUILayout.Label(String.Format("Language: {0}", Application.systemLanguage));
         }
 
         /// <summary>
@@ -252,47 +242,47 @@ namespace Diagnostics
         /// </summary>
         private void DrawDockerController()
         {
-            DiagnosticsDockAnchor enabled = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor");
+            DiagnosticsDockAnchor anchor = GuiWidgets.DrawDockerRibbon(this.dockAnchor, "Dock Anchor");
             // Rebuilding happens only on an actual change, because the control returns a value on
             // every GUI pass.
-            if (dockAnchor != enabled)
+            if (dockAnchor != anchor)
             {
-                dockable = true;
-                dockAnchor = enabled;
+                dirty = true;
+                dockAnchor = anchor;
             }
 
             int fontSize = (Int32)GuiWidgets.DrawSlider(value: dockFontSize, label: "Dock Font Size", min: 5f, max: 25f);
             if (dockFontSize != fontSize)
             {
-                dockable = true;
+                dirty = true;
                 dockFontSize = fontSize;
             }
 
             Boolean enableDeviceCPU = GuiWidgets.DrawBoolToggle(value: dockDeviceCPU, label: "Dock Device CPU");
             if (dockDeviceCPU != enableDeviceCPU)
             {
-                dockable = true;
+                dirty = true;
                 dockDeviceCPU = enableDeviceCPU;
             }
 
             Boolean enableDeviceGPU = GuiWidgets.DrawBoolToggle(value: dockDeviceGPU, label: "Dock Device GPU");
             if (dockDeviceGPU != enableDeviceGPU)
             {
-                dockable = true;
+                dirty = true;
                 dockDeviceGPU = enableDeviceGPU;
             }
 
             Boolean enableDeviceMemory = GuiWidgets.DrawBoolToggle(value: dockDeviceMemory, label: "Dock Device Memory");
             if (dockDeviceMemory != enableDeviceMemory)
             {
-                dockable = true;
+                dirty = true;
                 dockDeviceMemory = enableDeviceMemory;
             }
 
             Boolean enableDeviceScreen = GuiWidgets.DrawBoolToggle(value: dockDeviceScreen, label: "Dock Device Screen");
             if (dockDeviceScreen != enableDeviceScreen)
             {
-                dockable = true;
+                dirty = true;
                 dockDeviceScreen = enableDeviceScreen;
             }
         }

@@ -116,16 +116,16 @@ namespace Nirvana
                 // This scales the bench from a 768x1280 reference space, or 1280x768 in landscape.
                 // For example, a 1536x2560 portrait screen gives a factor of 2 on both axes. The
                 // 668-wide window then fills 1336 px.
-                Vector3 v;
+                Vector3 scale;
                 if (Screen.height > Screen.width)
-                    v = new Vector3((float)Screen.width / 768f, (float)Screen.height / 1280f, 1.0f);
-                else v = new Vector3((float)Screen.width / 1280f, (float)Screen.height / 768f, 1.0f);
+                    scale = new Vector3(Screen.width / 768f, Screen.height / 1280f, 1.0f);
+                else scale = new Vector3(Screen.width / 1280f, Screen.height / 768f, 1.0f);
 
-                var m = GUI.matrix;
-                GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, v);
+                var matrix = GUI.matrix;
+                GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, scale);
                 this.benchVisible = this.bench.Draw(this);
                 // The previous matrix is restored so later OnGUI drawing is not scaled.
-                GUI.matrix = m;
+                GUI.matrix = matrix;
             }
         }
     }
