@@ -14,17 +14,13 @@ namespace Diagnostics
 
 		private uint frameLength;
 
-		private System.IO.MemoryStream stream;
+		private MemoryStream stream;
 
 		// slicing index
 		private int offset;
 
 		// send callback
 		private object userState;
-
-		#region Constructor
-
-		#endregion
 
 		#region Property
 
@@ -89,7 +85,7 @@ namespace Diagnostics
 		public static void Return(PooledMessage message)
 		{
 			// Keeps at most 8 pooled messages; extra ones are dropped.
-			if (pool.Count < 8)
+			if (pool.Count < PoolCapacity)
 			{
 				message.frameLength = 0u;
 				message.SetOffset(0);
@@ -104,27 +100,27 @@ namespace Diagnostics
 			{
 				// The first write sizes the stream for header plus payload; later writes reuse the
 				// stream, reset to empty.
-				stream = new System.IO.MemoryStream(4 + payload.Length);
+				stream = new MemoryStream(4 + payload.Length);
 			}
 			else
 			{
-				stream.Seek(0L, System.IO.SeekOrigin.Begin);
+				stream.Seek(0L, SeekOrigin.Begin);
 				stream.SetLength(0L);
 			}
 
-			uint num = (uint)payload.Length;
+			uint length = (uint)payload.Length;
 			byte[] lengthBytes = new byte[4];
 			// The length is written little-endian whatever the machine byte order.
-			lengthBytes[0] = (byte)(num & 255u);
-			lengthBytes[1] = (byte)((num >> 8) & 255u);
-			lengthBytes[2] = (byte)((num >> 16) & 255u);
-			lengthBytes[3] = (byte)((num >> 24) & 255u);
+			lengthBytes[0] = (byte)(length & 255u);
+			lengthBytes[1] = (byte)((length >> 8) & 255u);
+			lengthBytes[2] = (byte)((length >> 16) & 255u);
+			lengthBytes[3] = (byte)((length >> 24) & 255u);
 
 			// GetBuffer exposes the whole backing array, so senders must use GetLength for the
 			// byte count.
 			stream.Write(lengthBytes, 0, 4);
 			stream.Write(payload, 0, payload.Length);
-			frameLength = num;
+			frameLength = length;
 		}
 
 		#endregion

@@ -42,10 +42,6 @@ namespace Nirvana
 
 		private ReceiveDelegate receiveDelegate;
 
-		#region Constructor
-
-		#endregion
-
 		#region Event
 
 		public event DisconnectDelegate DisconnectEvent
@@ -264,11 +260,11 @@ namespace Nirvana
 			try
 			{
 				PooledMessage message = (PooledMessage)result.AsyncState;
-				int num = socket.EndSend(result);
+				int sent = socket.EndSend(result);
 
 				// BeginSend may send only part of the buffer; the offset advances and the rest is
 				// sent until all bytes are out.
-				message.SetOffset(message.GetOffset() + num);
+				message.SetOffset(message.GetOffset() + sent);
 				if (message.GetOffset() < message.GetLength())
 				{
 					socket.BeginSend(message.GetBuffer(), message.GetOffset(), message.GetLength() - message.GetOffset(), SocketFlags.None, OnSent, message);
@@ -358,22 +354,22 @@ namespace Nirvana
 			{
 				// Frames are a 4-byte length in machine byte order, then the payload; e.g. bytes
 				// 05 00 00 00 then 5 bytes on little-endian hardware.
-				uint num = BitConverter.ToUInt32(receiveBuffer.GetData(), receiveBuffer.GetReadOffset());
+				uint length = BitConverter.ToUInt32(receiveBuffer.GetData(), receiveBuffer.GetReadOffset());
 				// Rejects lengths whose total with the header would overflow int.
-				if (num > int.MaxValue - 4)
+				if (length > int.MaxValue - 4)
 				{
 					logger.LogError("NetClient receive message length out of range.");
 					Disconnect();
 					return;
 				}
 				// An incomplete frame stays in the buffer until more bytes arrive.
-				if(receiveBuffer.GetAvailable() < 4 + num)
+				if(receiveBuffer.GetAvailable() < 4 + length)
 				{
 					break;
 				}
-				byte[] msg = new byte[num];
-				Array.Copy(receiveBuffer.GetData(), receiveBuffer.GetReadOffset() + 4, msg, 0, num);
-				receiveBuffer.ConsumeRead((int)num+4);
+				byte[] msg = new byte[length];
+				Array.Copy(receiveBuffer.GetData(), receiveBuffer.GetReadOffset() + 4, msg, 0, length);
+				receiveBuffer.ConsumeRead((int)length+4);
 				if (receiveDelegate != null)
 				{
 					try
