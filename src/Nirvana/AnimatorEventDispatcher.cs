@@ -20,18 +20,18 @@ namespace Nirvana
 
 		public IEnumerator WaitEvent (string eventName)
 		{
-			bool pressed = false;
+			bool raised = false;
 			
 			// Declared before registering so the callback can dispose its own handle, making the
 			// wait one-shot.
 			SignalHandle handle = null;
-			handle = this.ListenEvent (eventName, (string param, AnimatorStateInfo clear) => {
-				pressed = true;
+			handle = this.ListenEvent (eventName, (string param, AnimatorStateInfo stateInfo) => {
+				raised = true;
 				handle.Dispose ();
 			});
 			
 			// Yields until the first matching event after this call.
-			return new WaitUntil (() => pressed);
+			return new WaitUntil (() => raised);
 		}
 		
 		public void WaitEvent (string eventName, Action<string, AnimatorStateInfo> complete)
@@ -39,8 +39,8 @@ namespace Nirvana
 			Assert.IsNotNull (complete);
 			
 			SignalHandle handle = null;
-			handle = this.ListenEvent (eventName, (string param, AnimatorStateInfo clear) => {
-				complete (param, clear);
+			handle = this.ListenEvent (eventName, (string param, AnimatorStateInfo stateInfo) => {
+				complete (param, stateInfo);
 				handle.Dispose ();
 			});
 		}

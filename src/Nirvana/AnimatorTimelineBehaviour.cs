@@ -21,12 +21,9 @@ namespace Nirvana
 			[SerializeField]
 			private AnimatorEventAction action;
 
-			/// <summary>
-			/// Holds the whole-loop count already seen, not a time.
-			/// </summary>
-			private int lastNormalizedTime;
+			private int lastLoopIndex;
 
-			private bool dispathced;
+			private bool dispatched;
 
 			public float NormalizedTime {
 				get {
@@ -51,22 +48,22 @@ namespace Nirvana
 
 			internal int GetLastLoopIndex ()
 			{
-				return this.lastNormalizedTime;
+				return this.lastLoopIndex;
 			}
 
 			internal void SetLastLoopIndex (int last)
 			{
-				this.lastNormalizedTime = last;
+				this.lastLoopIndex = last;
 			}
 
 			internal bool IsTriggered ()
 			{
-				return this.dispathced;
+				return this.dispatched;
 			}
 
 			internal void SetTriggered (bool value)
 			{
-				this.dispathced = value;
+				this.dispatched = value;
 			}
 
 			internal void Dispatch (Animator animator, AnimatorStateInfo stateInfo)
@@ -98,8 +95,8 @@ namespace Nirvana
 		{
 			foreach (TimelineEvent timeline in this.timelineEvents) {
 				// Whole loops completed, e.g. normalizedTime 2.3 gives 2 with fraction 0.3.
-				int tempNormalizedTime = (int)Math.Floor (stateInfo.normalizedTime);
-				if (tempNormalizedTime > timeline.GetLastLoopIndex ()) {
+				int loopIndex = (int)Math.Floor (stateInfo.normalizedTime);
+				if (loopIndex > timeline.GetLastLoopIndex ()) {
 					// On a new loop, an event that fired last loop is re-armed. One that was never
 					// reached, for example skipped by a frame jumping from 0.95 to 1.02 past 0.98,
 					// is dispatched now if its time lies in 0 to 1.
@@ -109,14 +106,14 @@ namespace Nirvana
 						timeline.Dispatch (animator, stateInfo);
 					}
 
-					timeline.SetLastLoopIndex (tempNormalizedTime);
+					timeline.SetLastLoopIndex (loopIndex);
 				}
 
 				if (!timeline.IsTriggered ()) {
 					// The fraction is always below 1, so a NormalizedTime above 1 never fires
 					// here.
-					float checkNormalizedTime = stateInfo.normalizedTime - tempNormalizedTime;
-					if (checkNormalizedTime >= timeline.NormalizedTime) {
+					float loopTime = stateInfo.normalizedTime - loopIndex;
+					if (loopTime >= timeline.NormalizedTime) {
 						timeline.Dispatch (animator, stateInfo);
 						timeline.SetTriggered (true);
 					}

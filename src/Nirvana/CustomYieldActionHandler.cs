@@ -9,9 +9,9 @@ namespace Nirvana
         {
             customYieldList = new LinkedList<CustomYieldAction>();
         }
-        public void Record(CustomYieldAction agent)
+        public void Record(CustomYieldAction action)
         {
-            customYieldList.AddLast(agent);
+            customYieldList.AddLast(action);
         }
 
         public void Update()
@@ -22,12 +22,12 @@ namespace Nirvana
             while (it != null)
             {
                 LinkedListNode<CustomYieldAction> next = it.Next;
-                CustomYieldAction wait = it.Value;
+                CustomYieldAction action = it.Value;
                 // A finished entry completes and is removed in the same pass, so Complete runs
                 // exactly once per recorded entry.
-                if (!wait.Update())
+                if (!action.Update())
                 {
-                    wait.Complete();
+                    action.Complete();
                     customYieldList.Remove(it);
                 }
 
