@@ -28,7 +28,7 @@ namespace Nirvana {
     /// Gives this object its own copy of the template with mainTexture applied. It does nothing
     /// unless both are assigned. A NirvanaRenderer takes precedence over a plain Renderer.
     /// </summary>
-    private void rebuildMaterial() {
+    private void RebuildMaterial() {
       if (mainTexture == null || templateMaterial == null) { return; }
 
       var renderer = GetComponent<NirvanaRenderer>();
@@ -42,19 +42,19 @@ namespace Nirvana {
         return;
       }
 
-      var uIRenderer = GetComponent<UnityEngine.Renderer>();
-      if (uIRenderer != null) {
+      var unityRenderer = GetComponent<Renderer>();
+      if (unityRenderer != null) {
         var mat = new Material(templateMaterial);
         mat.name = string.Format("{0}:{1}", templateMaterial.name, mainTexture);
         mat.mainTexture = mainTexture;
         mat.hideFlags = HideFlags.DontSave | HideFlags.HideAndDontSave | HideFlags.DontSaveInBuild;
-        uIRenderer.sharedMaterial = mat;
+        unityRenderer.sharedMaterial = mat;
         return;
       }
     }
 
     void Awake() {
-      rebuildMaterial();
+      RebuildMaterial();
     }
   }
 }

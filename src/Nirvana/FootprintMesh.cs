@@ -41,29 +41,29 @@ namespace Nirvana {
     }
 
     internal void AppendFootprint(Vector3 pos, Vector3 fwd, Vector3 rht, Footprint footprint) {
-      var offset = footprint.Size;
+      var size = footprint.Size;
       var yOffset = Vector3.up * footprint.GroundOffset;
 
       // Specify vertices
       int ltStart = 4 * this.footprintIndex;
       // With the default size 0.15 x 0.5, corners sit 0.25 forward or back and 0.075 left or right
       // of pos.
-      var topLeft = pos + fwd * offset.y * 0.5f + -rht * offset.x * 0.5f;
+      var topLeft = pos + fwd * size.y * 0.5f + -rht * size.x * 0.5f;
       this.vertices[ltStart] = topLeft + yOffset;
       this.normals[ltStart] = Vector3.up;
 
       int rtStart = 4 * this.footprintIndex + 1;
-      var topRight = pos + fwd * offset.y * 0.5f + rht * offset.x * 0.5f;
+      var topRight = pos + fwd * size.y * 0.5f + rht * size.x * 0.5f;
       this.vertices[rtStart] = topRight + yOffset;
       this.normals[rtStart] = Vector3.up;
 
       int lbStart = 4 * this.footprintIndex + 2;
-      var botLeft = pos + -fwd * offset.y * 0.5f + -rht * offset.x * 0.5f;
+      var botLeft = pos + -fwd * size.y * 0.5f + -rht * size.x * 0.5f;
       this.vertices[lbStart] = botLeft + yOffset;
       this.normals[lbStart] = Vector3.up;
 
       int rbStart = 4 * this.footprintIndex + 3;
-      var botRight = pos + -fwd * offset.y * 0.5f + rht * offset.x * 0.5f;
+      var botRight = pos + -fwd * size.y * 0.5f + rht * size.x * 0.5f;
       this.vertices[rbStart] = botRight + yOffset;
       this.normals[rbStart] = Vector3.up;
 

@@ -35,7 +35,7 @@ namespace Nirvana
             List<Vector3>  vertices = new List<Vector3>();
             List<Vector3>  normals  = new List<Vector3>();
             List<Vector2>  uvs      = new List<Vector2>();
-            int vertexCount = 0;
+            int pairCount = 0;
 
             // Sweeps clockwise around the local up axis. Direction 0 points along +Z and 90
             // degrees points along +X.
@@ -47,7 +47,7 @@ namespace Nirvana
                 Vector3 nextDir  = new Vector3(Mathf.Sin(nextRadian), 0, Mathf.Cos(nextRadian));
                 Vector3 point1   = GetRaycastResult(dir);
                 Vector3 point2   = GetRaycastResult(nextDir);
-                bool checkForRemoval = false;
+                bool redundant = false;
                 // Pruning is only considered while the next ray stays within the full circle and
                 // at least one pair has already been added.
                 if (degree + step <= 360)
@@ -61,10 +61,10 @@ namespace Nirvana
                         bool t2 = (point2 - point1).magnitude < tolerance;
                         // A ray is skipped only when both nearby points lie within tolerance,
                         // which thins the vertices along smooth, straight stretches.
-                        checkForRemoval = t1 && t2;
+                        redundant = t1 && t2;
                     }
                 }
-                if (!checkForRemoval)
+                if (!redundant)
                 {
                     // The inner edge is pulled back toward the centre by borderWidth along the
                     // ray.
@@ -77,21 +77,20 @@ namespace Nirvana
                     // the shore edge and 1 on the inner edge.
                     uvs.Add(new Vector2(0.5f * (dir.x + 1), 0.0f));
                     uvs.Add(new Vector2(0.5f * (dir.x + 1), 1.0f));
-                    // Counts pairs, not vertices, so the vertex list holds 2 * vertexCount
-                    // entries.
-                    vertexCount++;
+                    // The vertex list holds 2 * pairCount entries.
+                    pairCount++;
                 }
             }
 
             // Each pair produces one quad made of two triangles, which is six indices.
-            int[] triangles = new int[6 * vertexCount];
-            for(int i = 0; i < vertexCount; i++)
+            int[] triangles = new int[6 * pairCount];
+            for(int i = 0; i < pairCount; i++)
             {
                 int tid = 6 * i; // Triangle index
                 int vid = 2 * i; // Vertex index
                 // The last pair closes the ring by joining back to the first pair at indices 0 and
                 // 1.
-                if (i == vertexCount - 1)
+                if (i == pairCount - 1)
                 {
                     triangles[tid + 0] = vid + 0;
                     triangles[tid + 1] = 0;

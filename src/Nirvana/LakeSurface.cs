@@ -36,7 +36,7 @@ namespace Nirvana
 			normals.Add(Vector3.up);
 			uvs.Add(new Vector2(0.5f, 0.5f));
 
-			int add = 0;
+			int edgeCount = 0;
 			for (float angle = 0; angle < 360; angle += step)
 			{
 				// radiance
@@ -50,7 +50,7 @@ namespace Nirvana
 				Vector3 p1 = ComputeLakeEdgePoint(c1);
 
 				// skip a vertex that lies close to both of its neighbours
-				bool closeWithHead = false;
+				bool redundant = false;
 				// Drops p0 only when it is within tolerance of both the last kept vertex and the
 				// next spoke's point; the first spoke always survives because the list then holds
 				// only the center.
@@ -60,26 +60,26 @@ namespace Nirvana
 					Vector3 pv = vertices[vertices.Count - 1];
 					bool closeA = (pv - p0).magnitude < tolerance;
 					bool closeB = (p1 - p0).magnitude < tolerance;
-					closeWithHead = closeA && closeB;
+					redundant = closeA && closeB;
 				}
 
-				if (!closeWithHead)
+				if (!redundant)
 				{
 					vertices.Add(p0);
 					normals.Add(Vector3.up);
 					uvs.Add(new Vector2(0.5f * (c0.x + 1), 0.5f * (c0.z + 1)));
-					++add;
+					++edgeCount;
 				}
 			}
 
 			// triangles
-			int[] triangles = new int[3 * add];
-			for (int i = 0; i < add; ++i)
+			int[] triangles = new int[3 * edgeCount];
+			for (int i = 0; i < edgeCount; ++i)
 			{
 				int i3 = 3 * i;
 				int next = i + 1;
 
-				if (i == add - 1)
+				if (i == edgeCount - 1)
 				{
 					triangles[i3] = 0;
 					triangles[i3 + 1] = next;

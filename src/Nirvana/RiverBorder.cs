@@ -41,7 +41,7 @@ namespace Nirvana
 			List<Vector3> normals = new List<Vector3>();
 			List<Vector2> uvs = new List<Vector2>();
 
-			int add = 0;
+			int sectionCount = 0;
 			// start use zero direction
 			Vector3 d0 = Vector3.zero;
 			for (int i = 0; i * step <= 1.0f; ++i)
@@ -133,14 +133,14 @@ namespace Nirvana
 					uvs.Add(new Vector2(0.5f, p));
 					uvs.Add(new Vector2(1.0f, p));
 
-					++add;
+					++sectionCount;
 				}
 			}
 
-			// Quads join each cross-section to the next, so add sections give add - 1 strips; with
-			// add below 1 the array size is negative and creation throws.
-			int[] triangles = new int[12 * (add - 1)];
-			for (int i = 0; i < add - 1; ++i)
+			// Quads join each cross-section to the next, so n sections give n - 1 strips; with
+			// fewer than 1 the array size is negative and creation throws.
+			int[] triangles = new int[12 * (sectionCount - 1)];
+			for (int i = 0; i < sectionCount - 1; ++i)
 			{
 				int i12 = 12 * i;
 				int i4 = 4 * i;

@@ -38,7 +38,7 @@ namespace Nirvana
 			List<Vector3> normals = new List<Vector3>();
 			List<Vector2> uvs = new List<Vector2>();
 
-			int add = 0;
+			int sectionCount = 0;
 			// start use zero direction
 			Vector3 d0 = Vector3.zero;
 			for (int i = 0; i * step <= 1.0f; ++i)
@@ -119,14 +119,14 @@ namespace Nirvana
 					uvs.Add(new Vector2(0.5f, p));
 					uvs.Add(new Vector2(1.0f, p));
 
-					++add;
+					++sectionCount;
 				}
 			}
 
 			// Each pair of neighbouring cross-sections gives two quads, four triangles, 12
-			// indices; with add below 1 the size is negative and creation throws.
-			int[] triangles = new int[12 * (add - 1)];
-			for (int i = 0; i < add - 1; ++i)
+			// indices; with sectionCount below 1 the size is negative and creation throws.
+			int[] triangles = new int[12 * (sectionCount - 1)];
+			for (int i = 0; i < sectionCount - 1; ++i)
 			{
 				int i12 = 12 * i;
 				int i3 = 3 * i;
