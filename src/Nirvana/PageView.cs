@@ -43,22 +43,22 @@ namespace Nirvana
                     // Half of the view minus one page is the padding on each end, so page 0 can be
                     // centred.
                     float padding = (ScrollView.rect.width - pageSize.x) / 2f;
-                    float decorationStartPosX = padding + offset;
-                    float decorationEndPosX = decorationStartPosX + ScrollView.rect.width;
+                    float viewStart = padding + offset;
+                    float viewEnd = viewStart + ScrollView.rect.width;
                     // Midpoint of the visible span; e.g. view 800, page 400, offset 0 gives
                     // padding 200 and midpoint 600.
-                    float decorationOffset = (decorationStartPosX + decorationEndPosX) / 2f;
-                    return Mathf.FloorToInt(CalculateStartIndex(decorationOffset));
+                    float viewMiddle = (viewStart + viewEnd) / 2f;
+                    return Mathf.FloorToInt(CalculateStartIndex(viewMiddle));
                 }
                 else
                 {
                     float hiddenLength = ScrollContent.rect.height - ScrollView.rect.height;
                     float offset = scrollPosition.y * hiddenLength;
                     float padding = (ScrollView.rect.height - pageSize.y) / 2f;
-                    float decorationStartPosX = padding + offset;
-                    float decorationEndPosX = decorationStartPosX + ScrollView.rect.height;
-                    float decorationOffset = (decorationStartPosX + decorationEndPosX) / 2f;
-                    return Mathf.FloorToInt(CalculateStartIndexV(decorationOffset));
+                    float viewStart = padding + offset;
+                    float viewEnd = viewStart + ScrollView.rect.height;
+                    float viewMiddle = (viewStart + viewEnd) / 2f;
+                    return Mathf.FloorToInt(CalculateStartIndexV(viewMiddle));
                 }
             }
         }
@@ -119,20 +119,20 @@ namespace Nirvana
                 float hiddenLength = ScrollContent.rect.width - ScrollView.rect.width;
                 float offset = scrollPosition.x * hiddenLength;
                 float padding = (rect.width - pageSize.x) / 2f;
-                float decorationStartPosX = padding + offset;
-                float decorationEndPosX = decorationStartPosX + ScrollView.rect.width;
-                startIndex = Mathf.FloorToInt(CalculateStartIndex(decorationStartPosX));
-                endIndex = Mathf.FloorToInt(CalculateEndIndex(decorationEndPosX));
+                float viewStart = padding + offset;
+                float viewEnd = viewStart + ScrollView.rect.width;
+                startIndex = Mathf.FloorToInt(CalculateStartIndex(viewStart));
+                endIndex = Mathf.FloorToInt(CalculateEndIndex(viewEnd));
             }
             else
             {
                 float hiddenLength = ScrollContent.rect.height - ScrollView.rect.height;
                 float offset = scrollPosition.y * hiddenLength;
                 float padding = (rect.height - pageSize.y) / 2f;
-                float decorationStartPosX = padding + offset;
-                float decorationEndPosX = decorationStartPosX + ScrollView.rect.height;
-                startIndex = Mathf.FloorToInt(CalculateStartIndexV(decorationStartPosX));
-                endIndex = Mathf.FloorToInt(CalculateEndIndexV(decorationEndPosX));
+                float viewStart = padding + offset;
+                float viewEnd = viewStart + ScrollView.rect.height;
+                startIndex = Mathf.FloorToInt(CalculateStartIndexV(viewStart));
+                endIndex = Mathf.FloorToInt(CalculateEndIndexV(viewEnd));
             }
         }
 
@@ -238,7 +238,7 @@ namespace Nirvana
                 // Rounds to the nearest page step, so each page index maps to a scroll offset of
                 // index times page-plus-spacing.
                 int pageIndex = Mathf.RoundToInt(offset / (pageSize.x + spacing));
-                float nearestPos = (pageIndex) * (pageSize.x + spacing);
+                float nearestPos = pageIndex * (pageSize.x + spacing);
                 // The target is measured from the middle of the hidden length, which suggests
                 // content pivoted at its centre.
                 float centerPosX = hiddenLength / 2f;
@@ -264,7 +264,7 @@ namespace Nirvana
                 float hiddenLength = contentRect.height - rect.height;
                 float offset = scrollPosition.y * hiddenLength;
                 int pageIndex = Mathf.RoundToInt(offset / (pageSize.y + spacing));
-                float nearestPos = (pageIndex) * (pageSize.y + spacing);
+                float nearestPos = pageIndex * (pageSize.y + spacing);
                 float centerPosY = hiddenLength / 2f;
                 float topSafeArea = centerPosY - nearestPos;
                 Vector2 anchoredPosition = contentRectTransform.anchoredPosition;
@@ -285,36 +285,36 @@ namespace Nirvana
         /// Turns a position along the content into a fractional page index for the start of a
         /// range. The half-spacing shift counts a gap with the page that follows it.
         /// </summary>
-        private float CalculateStartIndex(float a)
+        private float CalculateStartIndex(float position)
         {
             Rect rect = ScrollView.rect;
-            float startX = rect.width - pageSize.x - 0.5f * spacing;
-            return (a - startX) / (pageSize.x + spacing);
+            float start = rect.width - pageSize.x - 0.5f * spacing;
+            return (position - start) / (pageSize.x + spacing);
         }
         
         /// <summary>
         /// End-of-range counterpart. The half-spacing shift goes the other way, and the +1 makes
         /// the result exclusive-style.
         /// </summary>
-        private float CalculateEndIndex(float a)
+        private float CalculateEndIndex(float position)
         {
             Rect rect = ScrollView.rect;
-            float startX = rect.width - pageSize.x + 0.5f * spacing;
-            return (a - startX) / (pageSize.x + spacing) + 1;
+            float start = rect.width - pageSize.x + 0.5f * spacing;
+            return (position - start) / (pageSize.x + spacing) + 1;
         }
         
-        private float CalculateStartIndexV(float a)
+        private float CalculateStartIndexV(float position)
         {
             Rect rect = ScrollView.rect;
-            float startX = rect.height - pageSize.y - 0.5f * spacing;
-            return (a - startX) / (pageSize.y + spacing);
+            float start = rect.height - pageSize.y - 0.5f * spacing;
+            return (position - start) / (pageSize.y + spacing);
         }
         
-        private float CalculateEndIndexV(float a)
+        private float CalculateEndIndexV(float position)
         {
             Rect rect = ScrollView.rect;
-            float startX = rect.height - pageSize.y + 0.5f * spacing;
-            return (a - startX) / (pageSize.y + spacing) + 1;
+            float start = rect.height - pageSize.y + 0.5f * spacing;
+            return (position - start) / (pageSize.y + spacing) + 1;
         }
     }
 }

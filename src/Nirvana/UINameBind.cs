@@ -70,8 +70,8 @@ namespace Nirvana
             {
                 sortComparison = new Comparison<BindPair>(CompareByName);
             }
-            // Ordinal ordering follows string.CompareTo, which is culture-sensitive, so the order
-            // can differ between locales.
+            // The order follows string.CompareTo, which is culture-sensitive, so it can differ
+            // between locales.
             Array.Sort(binds, sortComparison);
         }
 
