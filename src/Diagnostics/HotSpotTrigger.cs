@@ -27,7 +27,7 @@ namespace Diagnostics
         private Texture2D texture;
 
         /// <summary>
-        /// Draws debug hot spots.
+        /// Draws the hot spots pulsing red, as a tip that an error was logged.
         /// </summary>
         internal void DrawRedPulse()
         {
@@ -39,7 +39,7 @@ namespace Diagnostics
         }
 
         /// <summary>
-        /// Draws release hot spots.
+        /// Draws the hot spots pulsing white, as a tip where they are.
         /// </summary>
         internal void DrawWhitePulse()
         {
